@@ -115,7 +115,7 @@ public class CameraController : MonoBehaviour {
 
 		// On the ground the yaw always follows. In the air it follows at 0.02 for 0.15 s after a
 		// turn, then at 0.01 until 0.3 s, then holds. A turnTime of 0 counts as no turn.
-		if (moveController.info.flyingState == MoveController.UpDown.Land || moveController.info.flyingState == MoveController.UpDown.None)
+		if (moveController.info.flyingState == MoveController.UpDown.Land || moveController.info.flyingState == MoveController.UpDown.Micro)
 		{
 			setAngleY(0.02f);
 		}else
