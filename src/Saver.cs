@@ -45,8 +45,9 @@ public class Saver {
 		var file = new FileStream(fileName, FileMode.Create);
 		try{
 			byte[] Key = { 0x00, 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08, 0x09, 0x0A, 0x0B, 0x0C, 0x0D, 0x0E, 0x0F };
+			byte[] IV = { 0x0F, 0x0E, 0x0D, 0x0C, 0x0B, 0x0A, 0x09, 0x08, 0x07, 0x06, 0x05, 0x04, 0x03, 0x02, 0x01, 0x00 };
 			RijndaelManaged crypto = new RijndaelManaged ();
-			CryptoStream cryptoStream = new CryptoStream(file,crypto.CreateEncryptor(Key,null),CryptoStreamMode.Write);
+			CryptoStream cryptoStream = new CryptoStream(file,crypto.CreateEncryptor(Key,IV),CryptoStreamMode.Write);
 			BinaryFormatter binary = new BinaryFormatter();
 			binary.Serialize(cryptoStream,obj);
 			cryptoStream.Close();
@@ -63,8 +64,9 @@ public class Saver {
 		object obj = null;
 		try {
 			byte[] Key = { 0x00, 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08, 0x09, 0x0A, 0x0B, 0x0C, 0x0D, 0x0E, 0x0F };
+			byte[] IV = { 0x0F, 0x0E, 0x0D, 0x0C, 0x0B, 0x0A, 0x09, 0x08, 0x07, 0x06, 0x05, 0x04, 0x03, 0x02, 0x01, 0x00 };
 			RijndaelManaged crypto = new RijndaelManaged ();
-			CryptoStream cryptoStream = new CryptoStream(file,crypto.CreateDecryptor(Key,null),CryptoStreamMode.Read);
+			CryptoStream cryptoStream = new CryptoStream(file,crypto.CreateDecryptor(Key,IV),CryptoStreamMode.Read);
 			BinaryFormatter binary = new BinaryFormatter();
 			obj = binary.Deserialize(cryptoStream);
 			cryptoStream.Close();
