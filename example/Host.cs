@@ -36,6 +36,7 @@ public sealed class Host
 		Settings.UrlFolders["http://"] = webDir;
 		UnityEngine.Random.seed = seed;
 		MenuScene.Register();
+		LevelScene.Register();
 		Engine.Start(0);
 	}
 
