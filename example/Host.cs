@@ -37,7 +37,7 @@ public sealed class Host
 		UnityEngine.Random.seed = seed;
 		MenuScene.Register();
 		LevelScene.Register();
-		Engine.Start(0);
+		Engine.Start("Menu");
 	}
 
 	void Say(string line)
@@ -75,7 +75,7 @@ public sealed class Host
 					Say("tilt " + HostInput.Acceleration);
 					break;
 				case "type": HostInput.Typed = rest; Frames(1); Say("typed '" + rest + "'"); break;
-				case "load": Application.LoadLevel(rest); Frames(1); break;
+				case "load": Engine.Start(rest); Say("started " + rest); break;
 				case "quit": Application.Quit(); break;
 				default: Say("unknown command; commands: " + Commands); break;
 			}
@@ -95,7 +95,8 @@ public sealed class Host
 	public void Print()
 	{
 		string money = Base.profile.name != null ? "  money $" + Base.profile.money.ToString("N0") : string.Empty;
-		Say(string.Format("== {0}  t={1:0.00}s{2}", Application.loadedLevelName, Time.time, money));
+		string rider = Loder.rider != null ? string.Format("  rider at {0} speed {1:0.0}", Loder.rider.transform.position, Loder.rider.rigidbody.velocity.magnitude) : string.Empty;
+		Say(string.Format("== {0}  t={1:0.00}s{2}{3}", Application.loadedLevelName, Time.time, money, rider));
 		foreach (GuiControl c in GUI.LastPass.Where(c => c.Visible && c.Kind != "Group" && (c.Text.Length > 0 || c.Style.Length > 0)))
 			Say("  " + c);
 		foreach (GUITexture t in Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<GUITexture>()).Where(t => t != null))

@@ -114,7 +114,7 @@ public static class LevelScene
 		Marker("Tree_0", "Tree", 100, 16, new Vector3(1, 1.2f, 1)).AddComponent<BreakTreeCollision>();
 		Marker("Tree_1", "Tree", 300, -16, new Vector3(1, 1.2f, 1)).AddComponent<BreakTreeCollision>();
 		// A branch at head height: only the helmet meets it.
-		Marker("Branch", "Tree", 220, 16, new Vector3(3, 0.6f, 1), 1.75f);
+		Marker("Branch", "Tree", 220, 16, new Vector3(3, 1, 1), 1.5f);
 
 		if (level == "Tutorial0")
 			for (int i = 0; i < 9; i++) Marker("Flag_" + i, "NoHeadCollision", 20 + 40 * i, 0, new Vector3(40, 6, 1)).AddComponent<TutFlagCollision>();
@@ -389,18 +389,25 @@ public static class LevelScene
 }
 
 /// <summary>
-/// The level's track: a 20 degree slope from the top, a 25 m drop at 150 m, the finish at 400 m and
+/// The level's track: a 20 degree slope from the top, a 40 m drop at 150 m, the finish at 400 m and
 /// the end at 450 m; 60 m wide.
 /// </summary>
 public static class Track
 {
-	public const float Slope = 20f, Edge = 150f, Drop = 25f, End = 450f, FinishAt = 400f, Width = 60f;
+	public const float Slope = 20f, Edge = 150f, Drop = 40f, End = 450f, FinishAt = 400f, Width = 60f;
 	public static readonly Vector3 Top = new Vector3(0, 150, 0);
 	public static readonly Quaternion Tilt = Quaternion.Euler(Slope, 0, 0);
 	public static Vector3 Down { get { return Tilt * Vector3.forward; } }
 	public static Vector3 Normal { get { return Tilt * Vector3.up; } }
 
 	public static float StartX(string loc) { return loc == "loc_0" ? -8 : loc == "loc_1" ? 0 : 8; }
+
+	/// <summary>How far down the track a point is: the s of At.</summary>
+	public static float Along(Vector3 p)
+	{
+		if (p.z > At(Edge, 0).z) p.y += Drop;
+		return Vector3.Dot(p - Top, Down);
+	}
 
 	/// <summary>The point s metres down the slope, x across, h above the surface.</summary>
 	public static Vector3 At(float s, float x, float h = 0)
