@@ -124,7 +124,7 @@ public static class LevelScene
 			for (int i = 0; i < 6; i++)
 			{
 				string name = i < 2 ? "Golden_dollar_LOD0" : i < 4 ? "Cup_01" : "Bonus_Tutorial_JUMP_1";
-				GameObject marker = Marker(name, "NoHeadCollision", 40 + 60 * i, 0, new Vector3(40, 6, 1));
+				GameObject marker = Marker(name, "NoHeadCollision", new[] { 40, 90, 130, 220, 280, 340 }[i], 0, new Vector3(40, 6, 1));
 				marker.AddComponent<TutBonusController>();
 				if (i < 2) marker.transform.parent = Obj("Golden_dollar").transform;
 			}

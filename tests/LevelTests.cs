@@ -1,10 +1,11 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using StandIn;
 using UnityEngine;
 using Xunit;
 
-public class LevelTests
+public partial class LevelTests
 {
 	/// <summary>The menu reads the profile and texts, then the level starts as the splash would load it.</summary>
 	static Host Level(string scene, Loder.Quests quest, int location, int controls = 2, int tricks = 0, int route = -1)
@@ -41,6 +42,8 @@ public class LevelTests
 	/// <summary>The rider moved to a point of the track, heading down it at the speed.</summary>
 	static void Place(float s, float x, float speed, Vector3 heading = default(Vector3))
 	{
+		// The snap to the ground that the last Update found would take the rider back.
+		typeof(MoveController).GetField("snap", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Mover, Vector3.zero);
 		Loder.rider.transform.position = Track.At(s, x, 0.05f);
 		Loder.rider.rigidbody.velocity = (heading == default(Vector3) ? Track.Down : heading) * speed;
 	}
