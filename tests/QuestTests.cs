@@ -169,13 +169,13 @@ public partial class LevelTests
 	}
 
 	[Theory]
-	[InlineData(Loder.Quests.Flags, 6f, 0f, 0, 2, 335, 3)]
-	[InlineData(Loder.Quests.Deposit, 0f, 450f, 0, 3, 420, 22)]
-	[InlineData(Loder.Quests.Cups, 0f, 0f, 7, 2, 1360, 2)]
-	[InlineData(Loder.Quests.Jumps, 0f, 0f, 3, 1, 430, 1)]
-	[InlineData(Loder.Quests.Avalanche, 0f, 0f, 0, 1, 1180, 0)]
-	[InlineData(Loder.Quests.Time, 0f, 0f, 0, 4, 980, 5)]
-	public void TheFinishPaysByTheQuestsFigures(Loder.Quests quest, float gates, float deposit, int cups, int penalty, int income, int stars)
+	[InlineData(Loder.Quests.Flags, 6f, 0f, 0, 2, 335, 3, 71)]
+	[InlineData(Loder.Quests.Deposit, 0f, 450f, 0, 3, 420, 22, 78)]
+	[InlineData(Loder.Quests.Cups, 0f, 0f, 7, 2, 1360, 2, 82)]
+	[InlineData(Loder.Quests.Jumps, 0f, 0f, 3, 1, 430, 1, 85)]
+	[InlineData(Loder.Quests.Avalanche, 0f, 0f, 0, 1, 1180, 0, 78)]
+	[InlineData(Loder.Quests.Time, 0f, 0f, 0, 4, 980, 5, 88)]
+	public void TheFinishPaysByTheQuestsFigures(Loder.Quests quest, float gates, float deposit, int cups, int penalty, int income, int stars, int firstRow)
 	{
 		Host host = Ride("flank1", quest, 1, route: 4);
 		host.Run("wait 1");
@@ -186,6 +186,8 @@ public partial class LevelTests
 		Place(Track.FinishAt - 3, 0, 10);
 		host.Frames(30);
 		Assert.Equal(income, PlayerPrefs.GetInt("Income"));
+		Assert.NotNull(host.Find(Base.texts[firstRow]));
+		Assert.NotNull(host.Find(income.ToString()));
 		Assert.Equal(stars, Score.startsQty);
 		Assert.Equal(penalty * 50, PlayerPrefs.GetInt("Damag"));
 		Assert.Equal(1, Base.profile.totalLevelFinished);
