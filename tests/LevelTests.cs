@@ -135,6 +135,8 @@ public partial class LevelTests
 		Assert.InRange(Cursor.best.timeFly, 1.5f, 3f);
 		Assert.Equal(0, Cursor.best.penalty);
 		Assert.InRange(Vector3.Distance(Camera.main.transform.position, Loder.rider.transform.position), 2f, 12f);
+		Assert.True(Camera.main.fieldOfView > 70);
+		Assert.True(Loder.rider.transform.Find("board/lt").renderer.material.color.a > 0.5f);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -267,10 +269,13 @@ public partial class LevelTests
 	[Theory]
 	[InlineData(0, null, 0f)]
 	[InlineData(1, "flip_turn_forw_R", 2f)]
+	[InlineData(2, "flip_turn_forw_R", 2f)]
 	[InlineData(3, "flip_turn_forw_R", 2f)]
 	[InlineData(4, "flip_turn_forw_R_hand", 4f)]
+	[InlineData(5, "flip_turn_forw_R_hand", 4f)]
 	[InlineData(6, "flip_turn_forw_R_hand", 4f)]
 	[InlineData(7, "flip_turn_forw_R_rotate_Z", 5f)]
+	[InlineData(8, "flip_turn_forw_R_rotate_Z", 5f)]
 	[InlineData(9, "flip_turn_forw_R_rotate_Z", 5f)]
 	public void AHeldJumpReleasedOnTheGroundPlaysTheTrickOfTheLevel(int tricks, string clip, float points)
 	{
@@ -285,5 +290,36 @@ public partial class LevelTests
 			Assert.True(Loder.rider.animation.IsPlaying(clip));
 			Assert.NotNull(host.Find("+" + points));
 		}
+	}
+
+	[Theory]
+	[InlineData("flank1", 1, 20f)]
+	[InlineData("Tutorial0", 0, 15f)]
+	public void TheSpeedIsCappedByTheBoardOrTheFirstTutorialStage(string scene, int location, float cap)
+	{
+		Host host = Ride(scene, Loder.Quests.Time, location);
+		host.Run("wait 1");
+		Place(Along, Loder.rider.transform.position.x, 30);
+		host.Frames(2);
+		Assert.InRange(Loder.rider.rigidbody.velocity.magnitude, cap - 1, cap + 0.5f);
+	}
+
+	[Fact]
+	public void AJumpHeldToTheDropAndReleasedInTheAirFlipsOverTheCliff()
+	{
+		Host host = Ride("flank1", Loder.Quests.Time, 1, tricks: 2);
+		RideTo(host, 105);
+		HostInput.Finger(TouchPhase.Began, new Vector2(1140, 140), Vector2.zero);
+		while (Mover.info.onSurface)
+		{
+			host.Frames(1);
+			HostInput.Finger(TouchPhase.Stationary, new Vector2(1140, 140), Vector2.zero);
+		}
+		host.Frames(10);
+		HostInput.Touches.Clear();
+		HostInput.Finger(TouchPhase.Ended, new Vector2(1140, 140), Vector2.zero);
+		host.Frames(3);
+		Assert.True(Loder.rider.animation.IsPlaying("jump_turn_vertikal_turn_long"));
+		Assert.NotNull(host.Find("+5"));
 	}
 }
