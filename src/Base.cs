@@ -154,6 +154,12 @@ public class Base : MonoBehaviour
 
         reloadInfo.route = -1;
 
+		// Waits for GameLoad to fill the profile; the pending income and damage go to it, and
+		// quests depend on totalLevelFinished.
+		while(profile.name == null)
+		{
+			yield return new WaitForEndOfFrame();
+		}
         int income = PlayerPrefs.GetInt("Income", 0);
         if (income > 0)
         {
@@ -179,11 +185,6 @@ public class Base : MonoBehaviour
             Saver.BinarySave(boards, fileBoards);
             Saver.EncryptBinarySave<MainData>(profile, fileProfile);
         }
-		// Waits for GameLoad to fill the profile; quests depend on totalLevelFinished.
-		while(profile.name == null)
-		{
-			yield return new WaitForEndOfFrame();
-		}
 		SetQuests();
 		Main_menu_start._mainMenu.CareerCalculate();
     }

@@ -260,12 +260,13 @@ public Main_menu_start()
 			{
 				this.repair = false;
 				int delta = 1000 - Base.profile.currentBoard.HP;
-				// Both the stored board entry, picked by the shop's board index, and the profile's
-				// current board are set, so the two copies agree after a repair.
-				Base.Instance.boards[Store._store.boardChildIndex].HP = 1000;
+				// Both the stored entry of the equipped board and the profile's current board are
+				// set, so the two copies agree after a repair.
+				Base.Instance.boards[Base.profile.currentBoard.number].HP = 1000;
 				Base.profile.currentBoard.HP = 1000;
 				Base.Instance.SpendMoney(delta);
 				Base.profile.totalMoneyRepair = Base.profile.totalMoneyRepair + delta;
+				Store._store.CheckRepairAchivment();
 				ShowAdOnStart.AddToEvent("YOUR_REPAIR_EVENT_ID", (uint)delta);
 				this.PlayClick(1);
 			}

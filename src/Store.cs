@@ -296,6 +296,7 @@ public class Store : MonoBehaviour {
 				baseData.SpendMoney(totalPrice);
 				Main_menu_start._mainMenu.PlayClick(1);
 				Base.profile.totalMoneyRepair+=totalPrice;
+				CheckRepairAchivment();
 				ShowAdOnStart.AddToEvent("EVENT_ID_REPAIR_MONEY",(uint)totalPrice);
 			}	
 		}	
