@@ -36,14 +36,11 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return HostInput.Held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return HostInput.Down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return HostInput.Up.Contains(key); }
 		/// <summary>Keys and mouse buttons, as in Unity.</summary>
 		public static bool anyKey { get { return HostInput.Held.Count > 0 || HostInput.MouseHeld; } }
 		public static bool anyKeyDown { get { return HostInput.Down.Count > 0 || HostInput.MouseDown; } }
 
 		public static Vector3 mousePosition { get { return HostInput.MousePosition; } }
-		public static bool GetMouseButton(int button) { return button == 0 && HostInput.MouseHeld; }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && HostInput.MouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && HostInput.MouseUp; }
 		/// <summary>Mouse X/Y are the frame's mouse movement in pixels times 0.1; the wheel as set.</summary>
 		public static float GetAxis(string axis)
@@ -72,7 +69,6 @@ namespace StandIn
 		public static readonly List<UnityEngine.Touch> Touches = new List<UnityEngine.Touch>();
 		public static readonly HashSet<UnityEngine.KeyCode> Held = new HashSet<UnityEngine.KeyCode>();
 		public static readonly HashSet<UnityEngine.KeyCode> Down = new HashSet<UnityEngine.KeyCode>();
-		public static readonly HashSet<UnityEngine.KeyCode> Up = new HashSet<UnityEngine.KeyCode>();
 		public static bool MouseHeld, MouseDown, MouseUp;
 		public static UnityEngine.Vector3 MousePosition, MouseDelta, Acceleration;
 		public static float Scroll;
@@ -81,7 +77,7 @@ namespace StandIn
 
 		internal static void Reset()
 		{
-			Touches.Clear(); Held.Clear(); Down.Clear(); Up.Clear();
+			Touches.Clear(); Held.Clear(); Down.Clear();
 			MouseHeld = MouseDown = MouseUp = false;
 			MousePosition = MouseDelta = Acceleration = UnityEngine.Vector3.zero;
 			Scroll = 0f;
@@ -92,14 +88,14 @@ namespace StandIn
 
 		internal static void EndFrame()
 		{
-			Touches.Clear(); Down.Clear(); Up.Clear();
+			Touches.Clear(); Down.Clear();
 			MouseDown = MouseUp = false;
 			MouseDelta = UnityEngine.Vector3.zero;
 			Scroll = 0f;
 			Typed = string.Empty;
 		}
 
-		/// <summary>A key pressed this frame and held until Release.</summary>
+		/// <summary>A key pressed this frame and held until released.</summary>
 		public static void Press(UnityEngine.KeyCode key)
 		{
 			Down.Add(key);
@@ -107,7 +103,7 @@ namespace StandIn
 		}
 		public static void Release(UnityEngine.KeyCode key)
 		{
-			if (Held.Remove(key)) Up.Add(key);
+			Held.Remove(key);
 		}
 
 		/// <summary>One finger (id 0) for the frame, with mouse button 0 following it.</summary>

@@ -82,7 +82,7 @@ namespace UnityEngine
 			return v.sqrMagnitude > max * max ? v.normalized * max : v;
 		}
 		public static Vector3 Reflect(Vector3 dir, Vector3 normal) { return dir - 2f * Dot(dir, normal) * normal; }
-		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
+		internal static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
@@ -117,13 +117,13 @@ namespace UnityEngine
 			Vector3 t = 2f * Vector3.Cross(u, v);
 			return v + q.w * t + Vector3.Cross(u, t);
 		}
-		public static Quaternion Inverse(Quaternion q)
+		internal static Quaternion Inverse(Quaternion q)
 		{
 			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
 			if (n < 1E-12f) return identity;
 			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
 		}
-		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		internal static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
 			axis = axis.normalized;
 			float half = angle * Mathf.Deg2Rad * 0.5f;
@@ -166,7 +166,7 @@ namespace UnityEngine
 			return a >= 359.9999f ? 0f : a;
 		}
 
-		public static Quaternion LookRotation(Vector3 forward, Vector3 up)
+		internal static Quaternion LookRotation(Vector3 forward, Vector3 up)
 		{
 			Vector3 f = forward.normalized;
 			if (f == Vector3.zero)
@@ -178,10 +178,10 @@ namespace UnityEngine
 			Vector3 u = Vector3.Cross(f, r);
 			return FromMatrix(r, u, f);
 		}
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
+		internal static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 		public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
 
-		public static Quaternion FromToRotation(Vector3 from, Vector3 to)
+		static Quaternion FromToRotation(Vector3 from, Vector3 to)
 		{
 			from = from.normalized; to = to.normalized;
 			float d = Vector3.Dot(from, to);
@@ -256,13 +256,13 @@ namespace UnityEngine
 
 	public struct Matrix4x4
 	{
-		public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
+		public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23;
 		public static Matrix4x4 identity
 		{
-			get { return new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 }; }
+			get { return new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1 }; }
 		}
 		/// <summary>Translation, rotation and scale; the columns are the scaled rotated axes.</summary>
-		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+		internal static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
 		{
 			Vector3 c0 = q * new Vector3(s.x, 0, 0), c1 = q * new Vector3(0, s.y, 0), c2 = q * new Vector3(0, 0, s.z);
 			return new Matrix4x4
@@ -270,7 +270,7 @@ namespace UnityEngine
 				m00 = c0.x, m10 = c0.y, m20 = c0.z,
 				m01 = c1.x, m11 = c1.y, m21 = c1.z,
 				m02 = c2.x, m12 = c2.y, m22 = c2.z,
-				m03 = pos.x, m13 = pos.y, m23 = pos.z, m33 = 1
+				m03 = pos.x, m13 = pos.y, m23 = pos.z
 			};
 		}
 		public Vector3 MultiplyPoint3x4(Vector3 p)
@@ -283,27 +283,24 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
-		public const float PI = (float)Math.PI;
+		const float PI = (float)Math.PI;
 		public const float Infinity = float.PositiveInfinity;
-		public const float Deg2Rad = PI / 180f;
-		public const float Rad2Deg = 180f / PI;
+		internal const float Deg2Rad = PI / 180f;
+		internal const float Rad2Deg = 180f / PI;
 
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static int Abs(int i) { return Math.Abs(i); }
 		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
-		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
-		public static float Min(float a, float b) { return a < b ? a : b; }
-		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 		public static float InverseLerp(float a, float b, float v) { return a != b ? Clamp01((v - a) / (b - a)) : 0f; }
-		public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
+		static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
 		public static float PingPong(float t, float length)
 		{
 			t = Repeat(t, length * 2f);
@@ -378,7 +375,7 @@ namespace UnityEngine
 		public static Color red { get { return new Color(1, 0, 0, 1); } }
 		public static Color green { get { return new Color(0, 1, 0, 1); } }
 		public static Color blue { get { return new Color(0, 0, 1, 1); } }
-		public static Color clear { get { return new Color(0, 0, 0, 0); } }
+		internal static Color clear { get { return new Color(0, 0, 0, 0); } }
 		public float this[int i]
 		{
 			get { return i == 0 ? r : i == 1 ? g : i == 2 ? b : a; }

@@ -92,7 +92,6 @@ namespace UnityEngine
 		public void SetTexture(string property, Texture t) { textures[property] = t; }
 		public Texture GetTexture(string property) { Texture t; return textures.TryGetValue(property, out t) ? t : null; }
 		public void SetColor(string property, Color c) { colors[property] = c; }
-		public Color GetColor(string property) { Color c; return colors.TryGetValue(property, out c) ? c : Color.clear; }
 	}
 
 	public class Renderer : Component
@@ -101,7 +100,6 @@ namespace UnityEngine
 		public bool enabled = true;
 		public int lightmapIndex = -1;
 		public Material material { get { return mat ?? (mat = new Material { name = name }); } set { mat = value; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 	}
 	public class MeshRenderer : Renderer { }
 	public class LineRenderer : Renderer { }

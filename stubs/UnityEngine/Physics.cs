@@ -52,7 +52,6 @@ namespace UnityEngine
 	}
 
 	public enum RigidbodyConstraints { None = 0, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
-	public enum ForceMode { Force, Impulse }
 
 	public class Rigidbody : Component
 	{
@@ -127,8 +126,8 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
-		public const int DefaultRaycastLayers = ~(1 << 2);
+		internal static Vector3 gravity = new Vector3(0, -9.81f, 0);
+		const int DefaultRaycastLayers = ~(1 << 2);
 		static readonly HashSet<long> touching = new HashSet<long>();
 		static readonly Dictionary<long, KeyValuePair<BoxCollider, BoxCollider>> pairs = new Dictionary<long, KeyValuePair<BoxCollider, BoxCollider>>();
 

@@ -68,7 +68,6 @@ namespace UnityEngine
 		public static int masterTextureLimit;
 		public static void SetQualityLevel(int index) { level = index; }
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
-		public static int GetQualityLevel() { return level; }
 	}
 
 	public static class Debug
@@ -194,7 +193,7 @@ namespace UnityEngine
 		public readonly string url;
 		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
-		public bool isDone { get { return true; } }
+		internal bool isDone { get { return true; } }
 		public string text { get { return bytes == null ? string.Empty : System.Text.Encoding.UTF8.GetString(bytes); } }
 
 		public WWW(string url)
