@@ -38,12 +38,20 @@ static class MenuScene
 		menu.frozen = Tex("frozen");
 		menu.decoration = Tex("decoration");
 		cam.AddComponent<SplashScreen>();
+		// UI_first_start writes the first start's defaults before Options_menu reads them.
+		cam.AddComponent<UI_first_start>();
 		var options = cam.AddComponent<Options_menu>();
 		options._VideoIcon = Tex("VideoIcon");
 		options._ControllerIcon = Tex("ControllerIcon");
 		options._LangIcon = Tex("LangIcon");
 		options._SoundIcon = Tex("SoundIcon");
-		cam.AddComponent<UI_first_start>();
+		// The banner waits behind the camera; Advert moves it to local z 6, in front.
+		GameObject advert = Obj("Advert", cam.transform, new Vector3(0, 0, -1));
+		advert.layer = 10;
+		Box(advert, new Vector3(4, 2, 0.1f), false);
+		Renderer(advert);
+		advert.AddComponent<Advert>();
+		Obj("Ads").AddComponent<ShowAdOnStart>().gameId = "1000001";
 
 		GameObject boards = Obj("Boards");
 		var data = boards.AddComponent<Base>();
@@ -63,7 +71,7 @@ static class MenuScene
 		{
 			float yaw = i * 24 + 3;
 			GameObject board = Obj("Board_" + i, platform.transform,
-				new Vector3(radius * (float)System.Math.Sin(yaw * Mathf.Deg2Rad), 0, -radius * (float)System.Math.Cos(yaw * Mathf.Deg2Rad)));
+				new Vector3(radius * (float)System.Math.Sin(yaw * System.Math.PI / 180), 0, -radius * (float)System.Math.Cos(yaw * System.Math.PI / 180)));
 			board.transform.localRotation = Quaternion.Euler(0, -yaw, 0);
 			Box(board, new Vector3(0.5f, 1.6f, 0.15f), false);
 			MeshRenderer r = Renderer(board, "board_" + i);
