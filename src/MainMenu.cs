@@ -296,8 +296,8 @@ public class MainMenu : MonoBehaviour
             Invoke("SetUp_PlayNow", 0.2f);
         }
         
-        // settings picks the submenu. SetUp_Settings_begin only cycles it through 0..2, so cases 3
-        // and 4 are drawn only if something else sets settings to 3 or 4.
+        // settings picks the submenu. SetUp_Settings_begin cycles it through 0..3, so case 4 is
+        // drawn only if something else sets settings to 4.
         switch (settings)	//Подменю типов отображения подменю
         {
             //1)Карта и уровень сложности
@@ -546,11 +546,11 @@ public class MainMenu : MonoBehaviour
 	{
 		GetComponent<AudioSource>().PlayOneShot (click1, GUI_SOUNDS_VOLUME);
 		sett = sett_down;
-		// Any direction other than "right" steps backward. Wrapping keeps settings within 0..2.
+		// Any direction other than "right" steps backward. Wrapping keeps settings within 0..3.
 		if(direction == "right") settings++;
 		else settings--;
-		if(settings > 2) settings = 0;
-		else if(settings < 0) settings = 2;
+		if(settings > 3) settings = 0;
+		else if(settings < 0) settings = 3;
 		// The settings button returns to its up texture after 0.2 s, so the pressed state shows
 		// only briefly.
 		Invoke ("SetUp_Settings", 0.2f);
