@@ -23,6 +23,8 @@ private float upRayPoint = 3;
 	void Start () {
 		animator = GetComponent<Animator_OWN> ();
 		moveController = GetComponent<MoveController>();
+		// Readies the animator as MoveController.Start does, so it can be stepped without the mover.
+		animator.Start_fromMC ();
 	}
 
 	void Update () {
