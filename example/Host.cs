@@ -14,7 +14,7 @@ public sealed class Host
 {
 	public const string Commands =
 		"wait <seconds> | frames <n> | print | press <text or style> [n] | touch <x> <y> [seconds] | " +
-		"swipe <x1> <y1> <x2> <y2> [seconds] | key <name> [seconds] | tilt <x> <y> <z> | type <text> | load <scene> | quit " +
+		"swipe <x1> <y1> <x2> <y2> [seconds] | key <name>[+<name>] [seconds] | tilt <x> <y> <z> | type <text> | load <scene> | quit " +
 		"(points in pixels from the bottom left, as Unity's Input)";
 
 	readonly Action<string> echo;
@@ -22,7 +22,8 @@ public sealed class Host
 
 	/// <param name="dataDir">Application.persistentDataPath: the profile, boards and PlayerPrefs.</param>
 	/// <param name="webDir">The folder that stands for http(s) URLs: https://host/path is read from webDir/host/path.</param>
-	public Host(string dataDir, int seed = 1, SystemLanguage language = SystemLanguage.English, string webDir = null, Action<string> echo = null)
+	/// <param name="debug">The level's debug tools on: DebugCamera and the rider's MoveDebug.</param>
+	public Host(string dataDir, int seed = 1, SystemLanguage language = SystemLanguage.English, string webDir = null, Action<string> echo = null, bool debug = false)
 	{
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
@@ -35,8 +36,10 @@ public sealed class Host
 		Settings.UrlFolders["https://"] = webDir;
 		Settings.UrlFolders["http://"] = webDir;
 		UnityEngine.Random.seed = seed;
+		LevelScene.DebugTools = debug;
 		MenuScene.Register();
 		LevelScene.Register();
+		DesktopScene.Register();
 		Engine.Start("Menu");
 	}
 
@@ -68,7 +71,7 @@ public sealed class Host
 					a.Length > 2 && int.TryParse(a.Last(), out n) ? n : 1); break;
 				case "touch": Touch(new Vector2(Num(a[1]), Num(a[2])), a.Length > 3 ? Num(a[3]) : 0f); break;
 				case "swipe": Swipe(new Vector2(Num(a[1]), Num(a[2])), new Vector2(Num(a[3]), Num(a[4])), a.Length > 5 ? Num(a[5]) : 0.2f); break;
-				case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true), a.Length > 2 ? Num(a[2]) : 0f); break;
+				case "key": Key(a[1].Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray(), a.Length > 2 ? Num(a[2]) : 0f); break;
 				case "tilt":
 					HostInput.Acceleration = new Vector3(Num(a[1]), Num(a[2]), Num(a[3]));
 					Frames(1);
@@ -95,12 +98,14 @@ public sealed class Host
 	public void Print()
 	{
 		string money = Base.profile.name != null ? "  money $" + Base.profile.money.ToString("N0") : string.Empty;
-		string rider = Loder.rider != null ? string.Format("  rider at {0} speed {1:0.0}", Loder.rider.transform.position, Loder.rider.rigidbody.velocity.magnitude) : string.Empty;
+		string rider = Loder.rider != null ? string.Format("  rider at {0} heading {1:0} speed {2:0.0}", Loder.rider.transform.position, Loder.rider.transform.eulerAngles.y, Loder.rider.rigidbody.velocity.magnitude) : string.Empty;
 		Say(string.Format("== {0}  t={1:0.00}s{2}{3}", Application.loadedLevelName, Time.time, money, rider));
 		foreach (GuiControl c in GUI.LastPass.Where(c => c.Visible && c.Kind != "Group" && (c.Text.Length > 0 || c.Style.Length > 0)))
 			Say("  " + c);
 		foreach (GUITexture t in Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<GUITexture>()).Where(t => t != null))
 			Say(string.Format("  GUITexture {0} at {1:0},{2:0} {3:0}x{4:0} (from the bottom left)", t.name, t.pixelInset.x, t.pixelInset.y, t.pixelInset.width, t.pixelInset.height));
+		foreach (DebugCamera d in Engine.Objects.Select(g => g.GetComponent<DebugCamera>()).Where(d => d != null && d.enabled))
+			Say(string.Format("  DebugCamera at {0} looking {1} light intensity {2:0.00} range {3:0.00}", d.transform.position, d.transform.eulerAngles, d.light.intensity, d.light.range));
 	}
 
 	/// <summary>A visible control by text or style; interactive ones first.</summary>
@@ -163,13 +168,13 @@ public sealed class Host
 		Frames(1);
 	}
 
-	/// <summary>A key down, held for the seconds, then up.</summary>
-	public void Key(KeyCode key, float seconds)
+	/// <summary>Keys down together (as Ctrl+T), held for the seconds, then up.</summary>
+	public void Key(KeyCode[] keys, float seconds)
 	{
-		Say("key " + key + (seconds > 0 ? " for " + seconds + "s" : string.Empty));
-		HostInput.Press(key);
+		Say("key " + string.Join("+", keys) + (seconds > 0 ? " for " + seconds + "s" : string.Empty));
+		foreach (KeyCode key in keys) HostInput.Press(key);
 		Frames(1 + (int)Math.Round(seconds / Engine.FrameTime));
-		HostInput.Release(key);
+		foreach (KeyCode key in keys) HostInput.Release(key);
 		Frames(1);
 	}
 }

@@ -11,6 +11,8 @@ using static Build;
 public static class LevelScene
 {
 	public static readonly string[] Levels = { "Tutorial0", "Tutorial1", "Tutorial2", "flank1", "flank2", "flank3", "flank4" };
+	/// <summary>The debug tools that nothing in the game enables: DebugCamera and the rider's MoveDebug.</summary>
+	public static bool DebugTools;
 
 	static readonly string[] RiderClips =
 	{
@@ -100,12 +102,15 @@ public static class LevelScene
 		Obj("inputRay", cam.transform, new Vector3(0, 0, 0.5f));
 		cam.AddComponent<Helicopter_camera>();
 		cam.AddComponent<MotionBlur>().enabled = false;
+		GameObject debugCamera = Obj("DebugCamera", null, cam.transform.position);
+		debugCamera.AddComponent<Light>();
+		debugCamera.AddComponent<DebugCamera>().enabled = DebugTools;
 
 		GameObject finish = Obj("Finish");
 		finish.tag = "Finish";
 		finish.transform.position = Track.At(Track.FinishAt, 0, 3);
 		finish.transform.rotation = Track.Tilt;
-		Box(finish, new Vector3(Track.Width, 8, 2), true);
+		Box(finish, new Vector3(Track.Width + 40, 8, 2), true);
 		finish.AddComponent<EndLocationTrigger>();
 		var score = finish.AddComponent<EndScore>();
 		score.current = skin;
@@ -147,8 +152,9 @@ public static class LevelScene
 	static void Terrain()
 	{
 		LightmapSettings.lightmaps = new[] { new LightmapData { lightmapFar = Tex("Lightmap") } };
-		Slab("Terrain_upper", 0, Track.Edge, 0, new Vector3(Track.Width, 10, Track.Edge), -5);
-		Slab("Terrain_lower", Track.Edge, Track.End, 0, new Vector3(Track.Width, 10, Track.End - Track.Edge), -5);
+		// The snow goes on 20 m beyond each wall.
+		Slab("Terrain_upper", 0, Track.Edge, 0, new Vector3(Track.Width + 40, 10, Track.Edge), -5);
+		Slab("Terrain_lower", Track.Edge, Track.End, 0, new Vector3(Track.Width + 40, 10, Track.End - Track.Edge), -5);
 		foreach (float side in new[] { -1f, 1f })
 		{
 			Slab("Wall_upper", 0, Track.Edge, side * (Track.Width / 2 + 0.5f), new Vector3(1, 4, Track.Edge), 2);
@@ -247,6 +253,7 @@ public static class LevelScene
 		mover.trRayBack = Obj("rayBack", r.transform, new Vector3(0, 0.1f, -0.7f)).transform;
 		mover.head = Obj("head", r.transform, new Vector3(0, 1.75f, 0)).transform;
 		r.AddComponent<Animator_OWN>().enabled = false;
+		r.AddComponent<MoveDebug>().enabled = DebugTools;
 		var sounds = r.AddComponent<SoundsController>();
 		sounds.move = Clip("move"); sounds.move_rock = Clip("move_rock"); sounds.down = Clip("down");
 		sounds.left = Clip("left"); sounds.right = Clip("right"); sounds.cloths = Clip("cloths");

@@ -1,9 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Starts the host: dotnet run --project example -- [--data DIR] [--seed N] [--language Russian] [--web DIR],
+/// Starts the host: dotnet run --project example -- [--data DIR] [--seed N] [--language Russian] [--web DIR] [--debug],
 /// then one command a line on standard input (or a file fed to it).
 /// </summary>
 static class Program
@@ -14,6 +15,8 @@ static class Program
 		string web = null;
 		int seed = 1;
 		var language = SystemLanguage.English;
+		bool debug = args.Contains("--debug");
+		args = args.Where(a => a != "--debug").ToArray();
 		for (int i = 0; i + 1 < args.Length; i += 2)
 		{
 			if (args[i] == "--data") data = args[i + 1];
@@ -22,7 +25,7 @@ static class Program
 			else if (args[i] == "--web") web = args[i + 1];
 		}
 		Console.WriteLine("Snowboard host; data in " + data + ". Commands: " + Host.Commands);
-		var host = new Host(data, seed, language, web, Console.WriteLine);
+		var host = new Host(data, seed, language, web, Console.WriteLine, debug);
 		string line;
 		while (!host.Quit && (line = Console.ReadLine()) != null)
 			host.Run(line);

@@ -10,7 +10,7 @@ using Xunit;
 /// <summary>A host on a fresh data folder, as the program starts it.</summary>
 static class TestHost
 {
-	public static Host Start(string dataDir = null, SystemLanguage language = SystemLanguage.English, int seed = 1)
+	public static Host Start(string dataDir = null, SystemLanguage language = SystemLanguage.English, int seed = 1, bool debug = false)
 	{
 		dataDir = dataDir ?? NewFolder();
 		// Advert counts its showings in a static, as the running game does across scenes.
@@ -19,7 +19,7 @@ static class TestHost
 		Base.profile = default(Base.MainData);
 		Base.texts = null;
 		Base.achivments = null;
-		return new Host(dataDir, seed, language);
+		return new Host(dataDir, seed, language, debug: debug);
 	}
 
 	/// <summary>Starts and runs until the menu has slid in.</summary>
