@@ -57,6 +57,8 @@ public partial class LevelTests
 		Assert.Equal(100, Cursor.best.pointPersent);
 		Assert.Equal(Base.texts[75], Score._PropName_5);
 		Assert.Equal(500, Score._PropValue_5);
+		// Its recording has ended on the way.
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
