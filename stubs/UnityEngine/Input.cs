@@ -84,8 +84,6 @@ namespace StandIn
 			Typed = string.Empty;
 		}
 
-		internal static void BeginFrame() { }
-
 		internal static void EndFrame()
 		{
 			Touches.Clear(); Down.Clear();
