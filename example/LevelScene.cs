@@ -236,17 +236,26 @@ public static class LevelScene
 
 	// ---------------------------------------------------------------- prefabs
 
+	/// <summary>A rider's body, the player's or the NPC's: its tag, layer, rigidbody, box, clips, IK legs and board.</summary>
+	static GameObject Body(string name, string tag, string[] clips)
+	{
+		GameObject g = Obj(name);
+		g.tag = tag;
+		g.layer = 11;
+		g.AddComponent<Rigidbody>().useGravity = false;
+		Box(g, new Vector3(0.6f, 1.6f, 1.2f), false, new Vector3(0, 0.9f, 0));
+		Clips(g, clips);
+		Obj("ikLeft", g.transform).AddComponent<ownIkLimb>();
+		Obj("ikRight", g.transform).AddComponent<ownIkLimb>();
+		Obj("board", g.transform).AddComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(0.3f, 0.05f, 1.5f)) };
+		return g;
+	}
+
 	static GameObject Rider(string name)
 	{
-		GameObject r = Obj(name);
-		r.tag = "Player";
-		r.layer = 11;
-		var body = r.AddComponent<Rigidbody>();
-		body.useGravity = false;
-		body.freezeRotation = true;
-		Box(r, new Vector3(0.6f, 1.6f, 1.2f), false, new Vector3(0, 0.9f, 0));
+		GameObject r = Body(name, "Player", RiderClips);
+		r.rigidbody.freezeRotation = true;
 		r.AddComponent<AudioSource>();
-		Clips(r, RiderClips);
 		var mover = r.AddComponent<MoveController>();
 		mover.enabled = false;
 		mover.trRayForward = Obj("rayForward", r.transform, new Vector3(0, 0.1f, 0.7f)).transform;
@@ -261,8 +270,7 @@ public static class LevelScene
 		foreach (string source in new[] { "audioMain", "audioTurns", "audioDown" })
 			Obj(source, r.transform).AddComponent<AudioSource>();
 
-		GameObject board = Obj("board", r.transform);
-		board.AddComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(0.3f, 0.05f, 1.5f)) };
+		GameObject board = r.transform.Find("board").gameObject;
 		board.AddComponent<SnowTrack>().enabled = false;
 		foreach (string trail in new[] { "lt", "rt" })
 			Obj(trail, board.transform).AddComponent<SkinnedMeshRenderer>();
@@ -275,8 +283,6 @@ public static class LevelScene
 		}
 		board.AddComponent<BoardSnowEffect>();
 
-		Obj("ikLeft", r.transform).AddComponent<ownIkLimb>();
-		Obj("ikRight", r.transform).AddComponent<ownIkLimb>();
 		Obj("pointDirectGoofy", r.transform, new Vector3(0, 0.5f, 1.2f));
 		Obj("pointDirectRegular", r.transform, new Vector3(0, 0.5f, -1.2f));
 		GameObject pointIn = Obj("pointIn", r.transform, new Vector3(0, 0.5f, 0));
@@ -295,19 +301,9 @@ public static class LevelScene
 
 	static GameObject Npc(string name)
 	{
-		GameObject n = Obj(name);
-		n.tag = "NPC";
-		n.layer = 11;
-		var body = n.AddComponent<Rigidbody>();
-		body.isKinematic = true;
-		body.useGravity = false;
-		Box(n, new Vector3(0.6f, 1.6f, 1.2f), false, new Vector3(0, 0.9f, 0));
-		Clips(n, NpcClips);
-		Obj("ikLeft", n.transform).AddComponent<ownIkLimb>();
-		Obj("ikRight", n.transform).AddComponent<ownIkLimb>();
-		GameObject board = Obj("board", n.transform);
-		board.AddComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(0.3f, 0.05f, 1.5f)) };
-		board.AddComponent<SnowTrackNPC>();
+		GameObject n = Body(name, "NPC", NpcClips);
+		n.rigidbody.isKinematic = true;
+		n.transform.Find("board").gameObject.AddComponent<SnowTrackNPC>();
 		Obj("locator", n.transform, new Vector3(0, 1, 0));
 		n.AddComponent<NPCcontroller>();
 		return n;
