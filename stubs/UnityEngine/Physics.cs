@@ -41,14 +41,6 @@ namespace UnityEngine
 		{
 			get { Quaternion r = transform.rotation; return new[] { r * Vector3.right, r * Vector3.up, r * Vector3.forward }; }
 		}
-		internal bool Contains(Vector3 p)
-		{
-			Vector3 d = p - WorldCenter, h = HalfExtents;
-			Vector3[] a = Axes;
-			for (int i = 0; i < 3; i++)
-				if (Math.Abs(Vector3.Dot(d, a[i])) > Math.Abs(h[i])) return false;
-			return true;
-		}
 	}
 
 	public enum RigidbodyConstraints { None = 0, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
