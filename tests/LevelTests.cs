@@ -153,7 +153,7 @@ public partial class LevelTests
 	}
 
 	[Fact]
-	public void SteeringInTheAirLandsIntoAFallThatHurtsTheBoard()
+	public void SteeringInTheAirLandsIntoAFallThatHurtsTheBoardThenTheRiderRidesOn()
 	{
 		Host host = Ride("flank1", Loder.Quests.Time, 1, controls: 0);
 		RideTo(host, Track.Edge + 2);
@@ -165,6 +165,8 @@ public partial class LevelTests
 		Assert.Equal(1, Cursor.best.penalty);
 		Assert.Equal(50f, Cursor.best.boardDamag);
 		Assert.NotNull(host.Find(Base.texts[14]));
+		host.Run("wait 3");
+		Assert.True(!Mover.info.fallingOn && Mover.info.onSurface && Loder.rider.rigidbody.velocity.magnitude > 1);
 	}
 
 	[Theory]

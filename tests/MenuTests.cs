@@ -56,8 +56,9 @@ public class MenuTests
 		Host host = TestHost.Menu(language: language);
 		Assert.NotNull(host.Find(career));
 		Assert.Equal(achievement, Base.achivments[0].name);
-		host.Do("press button_info", "wait 2");
+		host.Do("press button_info", "wait 2", "swipe 640 100 640 500 1", "wait 1");
 		Assert.StartsWith(help, Options_menu._options.helpText);
+		Assert.NotNull(host.Find(Options_menu._options.helpText)); // a long swipe stops at the text's end
 	}
 
 	[Fact]

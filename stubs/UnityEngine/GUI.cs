@@ -228,6 +228,9 @@ namespace UnityEngine
 		public static void EndGroup() { Pop(); }
 		public static Vector2 BeginScrollView(Rect r, Vector2 scroll, Rect view, GUIStyle horizontal, GUIStyle vertical)
 		{
+			// The position stays within the content less the view (0 where the content is the smaller).
+			scroll.x = Mathf.Clamp(scroll.x, 0, Math.Max(0, view.width - r.width));
+			scroll.y = Mathf.Clamp(scroll.y, 0, Math.Max(0, view.height - r.height));
 			Push(r, scroll);
 			return scroll;
 		}

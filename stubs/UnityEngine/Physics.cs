@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine's physics (Collider, BoxCollider, Rigidbody, Physics, RaycastHit),
 // no more than the game's scripts need: ray casts against rotated boxes, rigidbody integration of
 // gravity, drag and velocity, MovePosition/MoveRotation/AddTorque, and OnTriggerEnter once when a
-// rigidbody's box starts to overlap another box where one of them is a trigger. No collision response.
+// rigidbody's box starts to overlap another box where one of them is a trigger. A non-kinematic body's
+// solid boxes are moved out of other objects' solid boxes after each step, along the axis of least
+// penetration, and lose the part of their velocity into that face; no friction or bounce.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -220,6 +222,14 @@ namespace UnityEngine
 
 		static bool Overlap(BoxCollider a, BoxCollider b)
 		{
+			Vector3 push;
+			return Penetration(a, b, out push);
+		}
+
+		/// <summary>Whether the boxes overlap, and the least move of a along a separating axis that takes it out of b.</summary>
+		static bool Penetration(BoxCollider a, BoxCollider b, out Vector3 push)
+		{
+			push = Vector3.zero;
 			Vector3[] A = a.Axes, B = b.Axes;
 			Vector3 ha = a.HalfExtents, hb = b.HalfExtents;
 			Vector3 t = b.WorldCenter - a.WorldCenter;
@@ -231,6 +241,7 @@ namespace UnityEngine
 					Vector3 c = Vector3.Cross(u, v);
 					if (c.sqrMagnitude > 1e-6f) axes.Add(c.normalized);
 				}
+			float least = float.PositiveInfinity;
 			foreach (Vector3 axis in axes)
 			{
 				float ra = 0, rb = 0;
@@ -239,9 +250,33 @@ namespace UnityEngine
 					ra += Math.Abs(ha[i] * Vector3.Dot(A[i], axis));
 					rb += Math.Abs(hb[i] * Vector3.Dot(B[i], axis));
 				}
-				if (Math.Abs(Vector3.Dot(t, axis)) > ra + rb) return false;
+				float d = Vector3.Dot(t, axis), depth = ra + rb - Math.Abs(d);
+				if (depth < 0) return false;
+				if (depth < least)
+				{
+					least = depth;
+					push = axis * (d > 0 ? -depth : depth);
+				}
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// Moves a non-kinematic body's solid boxes out of every other object's solid box, along the axis of
+		/// least penetration, and takes away the part of its velocity into that face.
+		/// </summary>
+		static void Separate(Rigidbody body, List<BoxCollider> all)
+		{
+			foreach (BoxCollider a in all.Where(c => !c.isTrigger && c.attachedRigidbody == body))
+				foreach (BoxCollider b in all)
+				{
+					Vector3 push;
+					if (b.isTrigger || b.attachedRigidbody == body || !Penetration(a, b, out push) || push == Vector3.zero) continue;
+					body.position += push;
+					Vector3 n = push.normalized;
+					float into = Vector3.Dot(body.velocity, n);
+					if (into < 0) body.velocity -= n * into;
+				}
 		}
 
 		internal static void Step(float dt)
@@ -253,6 +288,8 @@ namespace UnityEngine
 					if (rb != null) rb.Step(dt);
 				}
 			List<BoxCollider> all = Colliders().ToList();
+			foreach (Rigidbody body in all.Select(c => c.attachedRigidbody).Where(r => r != null && !r.isKinematic).Distinct().ToList())
+				Separate(body, all);
 			var now = new HashSet<long>();
 			foreach (BoxCollider a in all)
 			{
