@@ -14,7 +14,7 @@ public static class LevelScene
 	/// <summary>The debug tools that nothing in the game enables: DebugCamera and the rider's MoveDebug.</summary>
 	public static bool DebugTools;
 
-	static readonly string[] RiderClips =
+	public static readonly string[] RiderClips =
 	{
 		"L_add_cor_drive_L", "L_add_cor_drive_R", "L_add_cor_lean_B", "L_add_cor_lean_CCW", "L_add_cor_lean_CW", "L_add_cor_lean_F",
 		"L_add_cor_lean_L", "L_add_cor_lean_R", "L_add_idle_of_speed", "add_cor_drive_L", "add_cor_drive_R", "add_cor_lean_B",

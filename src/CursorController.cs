@@ -144,7 +144,9 @@ public class CursorController : MonoBehaviour {
 		lastTimeTurn = best.timeTurn;
 	}
 
+	/// <summary>Shows the text for a few seconds; during a run only with the Messages option on.</summary>
 	public void StartMessageTimer (string text, Color color) {
+		if (running && !Loder.info.messages) return;
 		message = text;
 		messageColor = color;
 		messageEnd = Time.time + MESSAGE_TIME;
@@ -164,6 +166,7 @@ public class CursorController : MonoBehaviour {
 
 	public void StartTrick (float points) {
 		trickPoints += points;
+		if (running && !Loder.info.messages) return;
 		trickText = "+" + points;
 		trickEnd = Time.time + TRICK_TIME;
 	}
@@ -188,6 +191,8 @@ public class CursorController : MonoBehaviour {
 	/// </summary>
 	public void EndOfLocationSettings () {
 		StopRun();
+		// The win animation steers the rider itself; the mover would cross-fade its riding clips over it.
+		moveController.enabled = false;
 		Animator_OWN animator = moveController.GetComponent<Animator_OWN>();
 		animator.StartCoroutine(animator.PlayWinAnimation());
 
@@ -234,11 +239,12 @@ public class CursorController : MonoBehaviour {
 			GUI.Label(new Rect(0, Screen.height * 0.15f, Screen.width, Screen.height * 0.1f), message);
 			GUI.color = Color.white;
 		}
-		if (Time.time < trickEnd)
+		// The easy HUD leaves out the pop-up labels of tricks and bonuses.
+		if (Time.time < trickEnd && !Loder.info.easyHUD)
 		{
 			GUI.Label(new Rect(0, Screen.height * 0.3f, Screen.width, Screen.height * 0.1f), trickText);
 		}
-		if (Time.time < bonusEnd)
+		if (Time.time < bonusEnd && !Loder.info.easyHUD)
 		{
 			Vector3 p = Camera.main.WorldToScreenPoint(bonusPoint);
 			if (p.z > 0)

@@ -204,9 +204,9 @@ public class MainMenu : MonoBehaviour
 		exit = exit_up;
 		sett = sett_up;
 
-		// Stored as 0 for on and 1 for off, so a missing key (default 0) means messages are shown.
-		// The Play handler writes the same inverted encoding.
-		messages = PlayerPrefs.GetInt("messages", 0) == 0 ? true : false;
+		// Stored as 1 for on and 0 for off, as Options and the level read it; a missing key means
+		// messages are shown. The Play handler writes the same encoding.
+		messages = PlayerPrefs.GetInt("messages", 1) == 0 ? false : true;
 		
 		// Requires a Player-tagged object with these four child renderers. If one is missing, the
 		// Find or GetComponent chain throws here.
@@ -283,7 +283,7 @@ public class MainMenu : MonoBehaviour
                 PlayerPrefs.SetInt("Complexity", complexityBar);
 				PlayerPrefs.SetInt("flank", flankBar);
                 PlayerPrefs.SetInt("Controls", controlsBar);
-                PlayerPrefs.SetInt("messages", (messages==true ? 0: 1));
+                PlayerPrefs.SetInt("messages", (messages==true ? 1: 0));
                 PlayerPrefs.SetString("model", model);
                 PlayerPrefs.Save();
             }

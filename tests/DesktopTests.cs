@@ -66,7 +66,7 @@ public class DesktopTests
 		PlayerPrefs.SetInt("tutorial", tutorial);
 		host.Do("load MainMenu", "wait 0.5", "press " + track, "press Settings", "wait 0.3", "press Advanced", "press Settings", "wait 0.3",
 			"press Accelerator", "press Game messages", "press Play", "wait 1");
-		Assert.Equal(new[] { 1, flank, 1, 1 }, new[] { "Complexity", "flank", "Controls", "messages" }.Select(k => PlayerPrefs.GetInt(k, -1)));
+		Assert.Equal(new[] { 1, flank, 1, 0 }, new[] { "Complexity", "flank", "Controls", "messages" }.Select(k => PlayerPrefs.GetInt(k, -1)));
 		Assert.Equal("Jackson", PlayerPrefs.GetString("model"));
 		Assert.Contains(GUI.LastPass, c => c.Kind == "Texture" && c.Text.StartsWith("Loading"));
 		Assert.Equal("MainMenu", Application.loadedLevelName);

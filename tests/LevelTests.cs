@@ -215,6 +215,25 @@ public partial class LevelTests
 		Assert.Equal("Menu", Application.loadedLevelName);
 	}
 
+	[Fact]
+	public void GameMessagesOffInTheDesktopMenuHideTheRunsMessagesAndTrickPointsThatStillCount()
+	{
+		Host host = TestHost.Start();
+		host.Run("wait 1");
+		Base.profile.tricks = 1;
+		host.Do("load MainMenu", "wait 0.5", "press Alaska", "press Settings", "wait 0.3", "press Settings", "wait 0.3",
+			"press Game messages", "press Play", "wait 12", "key Space", "wait 1", "touch 1140 140 4", "frames 2");
+		Assert.True(Loder.rider.animation.IsPlaying("flip_turn_forw_R"));
+		Assert.Null(host.Find("+2"));
+		Place(Track.Along(GameObject.Find("Tree_0").transform.position) - 3, 16, 15);
+		host.Run("frames 10");
+		Assert.Equal(1, Cursor.best.penalty);
+		Assert.Null(host.Find(Base.texts[16]));
+		Place(Track.FinishAt - 3, 0, 10);
+		host.Frames(30);
+		Assert.Equal(2f, PlayerPrefs.GetFloat("formula"));
+	}
+
 	// ---------------------------------------------------------------- controls
 
 	[Theory]
@@ -264,6 +283,25 @@ public partial class LevelTests
 		Assert.Equal(CursorController.JumpJoy.None, Cursor.jumpJoy);
 		host.Frames(10);
 		Assert.True(Mover.info.smallJump || Mover.info.flyingState != MoveController.UpDown.Land);
+	}
+
+	[Fact]
+	public void TheEasyHudLeavesOutTheBonusAndTrickLabels()
+	{
+		Host host = TestHost.Start();
+		host.Run("wait 1");
+		PlayerPrefs.SetInt("video1", 1);
+		PlayerPrefs.SetInt("flank", 1);
+		Base.reloadInfo.quest = Loder.Quests.Deposit;
+		Base.profile.tricks = 1;
+		host.Do("load flank1", "wait 0.5", "key Space");
+		RideTo(host, 41);
+		host.Frames(2);
+		Assert.True(Cursor.best.deposit >= 10);
+		Assert.Null(host.Find("+$" + Cursor.best.deposit));
+		host.Do("touch 1140 140 4", "frames 2");
+		Assert.True(Loder.rider.animation.IsPlaying("flip_turn_forw_R"));
+		Assert.Null(host.Find("+2"));
 	}
 
 	// ---------------------------------------------------------------- tricks

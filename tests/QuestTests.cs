@@ -196,6 +196,20 @@ public partial class LevelTests
 	}
 
 	[Fact]
+	public void AtTheFinishTheRiderPlaysTheWinAnimationAndSlowsToAStop()
+	{
+		Host host = Ride("flank1", Loder.Quests.Time, 1);
+		host.Run("wait 1");
+		Place(Track.FinishAt - 3, 0, 10);
+		host.Frames(30);
+		Assert.True(Loder.rider.animation.IsPlaying("win_to_tired"));
+		host.Run("wait 0.6");
+		Assert.True(Loder.rider.animation.IsPlaying("win_to_tired_idle"));
+		host.Run("wait 2");
+		Assert.Equal(Vector3.zero, Loder.rider.rigidbody.velocity);
+	}
+
+	[Fact]
 	public void TheFinishWindowTakesTheRiderBackWithTheIncomeAndTheDamage()
 	{
 		Host host = Ride("flank1", Loder.Quests.Cups, 1);
