@@ -98,11 +98,15 @@ public sealed class Host
 	public void Print()
 	{
 		string money = Base.profile.name != null ? "  money $" + Base.profile.money.ToString("N0") : string.Empty;
-		string rider = Loder.rider != null ? string.Format("  rider at {0} heading {1:0} speed {2:0.0} playing {3}", Loder.rider.transform.position, Loder.rider.transform.eulerAngles.y, Loder.rider.rigidbody.velocity.magnitude,
-			string.Join(",", LevelScene.RiderClips.Where(c => Loder.rider.animation.IsPlaying(c) && Loder.rider.animation[c].blendMode == AnimationBlendMode.Blend))) : string.Empty;
+		string rider = Loder.rider != null ? string.Format("  rider at {0} heading {1:0} speed {2:0.0} playing {3}{4}", Loder.rider.transform.position, Loder.rider.transform.eulerAngles.y, Loder.rider.rigidbody.velocity.magnitude,
+			string.Join(",", LevelScene.RiderClips.Where(c => Loder.rider.animation.IsPlaying(c) && Loder.rider.animation[c].blendMode == AnimationBlendMode.Blend)),
+			SoundsController.sounder.audioMain.isPlaying ? " sound " + SoundsController.sounder.audioMain.clip.name : string.Empty) : string.Empty;
 		Say(string.Format("== {0}  t={1:0.00}s{2}{3}", Application.loadedLevelName, Time.time, money, rider));
 		foreach (GuiControl c in GUI.LastPass.Where(c => c.Visible && c.Kind != "Group" && (c.Text.Length > 0 || c.Style.Length > 0)))
 			Say("  " + c);
+		AudioSource[] music = MusicController.audioSources.Where(a => a != null && a.isPlaying).ToArray();
+		if (music.Length > 0)
+			Say("  music " + string.Join(", ", music.Select(a => string.Format("{0} volume {1:0.00}", a.clip.name, a.volume))));
 		foreach (GUITexture t in Engine.Objects.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<GUITexture>()).Where(t => t != null))
 			Say(string.Format("  GUITexture {0} at {1:0},{2:0} {3:0}x{4:0} (from the bottom left)", t.name, t.pixelInset.x, t.pixelInset.y, t.pixelInset.width, t.pixelInset.height));
 		foreach (DebugCamera d in Engine.Objects.Select(g => g.GetComponent<DebugCamera>()).Where(d => d != null && d.enabled))

@@ -6,7 +6,8 @@ using static Build;
 /// <summary>
 /// The level scenes (Tutorial0..2, flank1..4: one builder) and the prefabs that a level loads, with
 /// just the objects, names, tags, layers and public fields that the level's scripts look up. The
-/// terrain is two tilted boxes on layer 8 with a drop between them, walled at the sides.
+/// terrain is two tilted boxes on layer 8 with a drop between them, walled at the sides, with a rock
+/// patch and a climbing bank below the drop.
 /// </summary>
 public static class LevelScene
 {
@@ -160,9 +161,15 @@ public static class LevelScene
 			Slab("Wall_upper", 0, Track.Edge, side * (Track.Width / 2 + 0.5f), new Vector3(1, 4, Track.Edge), 2);
 			Slab("Wall_lower", Track.Edge, Track.End, side * (Track.Width / 2 + 0.5f), new Vector3(1, 4, Track.End - Track.Edge), 2);
 		}
+		// Rocks on the right just below where riders come down from the drop, their top a little above the snow.
+		Slab("Rocks", 190, 240, 20, new Vector3(16, 0.3f, 50), -0.1f).tag = "Rock";
+		// A bank on the left that climbs 15 degrees the way the track runs, its upper edge at the snow.
+		Transform bank = Slab("Bank", 260, 266, -20, new Vector3(8, 1, 6), 0).transform;
+		bank.rotation = Quaternion.Euler(-15, 0, 0);
+		bank.position = Track.At(260, -20) + bank.rotation * new Vector3(0, -0.5f, 3);
 	}
 
-	static void Slab(string name, float from, float to, float x, Vector3 size, float h)
+	static GameObject Slab(string name, float from, float to, float x, Vector3 size, float h)
 	{
 		GameObject g = Obj(name);
 		g.layer = 8;
@@ -170,7 +177,11 @@ public static class LevelScene
 		g.transform.position = Track.At((from + to) / 2, x, h);
 		g.transform.rotation = Track.Tilt;
 		Box(g, size, false);
-		Renderer(g, "snow").lightmapIndex = 0;
+		MeshRenderer r = Renderer(g, "snow");
+		r.lightmapIndex = 0;
+		// A blank blend mask: no rocky ground painted on the snow.
+		r.material.SetTexture("_BlendMaskTex", Tex("BlendMask"));
+		return g;
 	}
 
 	static Joystick Stick(string name, Rect inset, bool move)

@@ -332,6 +332,32 @@ public partial class LevelTests
 		}
 	}
 
+	[Fact]
+	public void AJumpHeldOntoTheBankAndReleasedThereAtFifteenOrLessIsAWallTrick()
+	{
+		Host host = Ride("flank1", Loder.Quests.Time, 1, tricks: 3);
+		host.Run("wait 1");
+		Place(248, -20, 12);
+		host.Run("touch 1140 140 1.4");
+		host.Frames(2);
+		Assert.True(Loder.rider.animation.IsPlaying("jump_turn_back"));
+		Assert.NotNull(host.Find("+5"));
+	}
+
+	[Fact]
+	public void RidingOntoTheRocksPlaysTheRockSoundUntilTheSnow()
+	{
+		Host host = Ride("flank1", Loder.Quests.Time, 1);
+		host.Run("wait 1");
+		Place(185, 20, 15);
+		RideTo(host, 200);
+		Assert.True(Mover.info.terrainRocks);
+		Assert.Equal("move_rock", SoundsController.sounder.audioMain.clip.name);
+		RideTo(host, 250);
+		Assert.False(Mover.info.terrainRocks);
+		Assert.Equal("move", SoundsController.sounder.audioMain.clip.name);
+	}
+
 	[Theory]
 	[InlineData("flank1", 1, 20f)]
 	[InlineData("Tutorial0", 0, 15f)]
