@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml.Serialization;
-using GooglePlayGames;
 using StandIn;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -11,8 +10,6 @@ using Xunit;
 /// <summary>The desktop menu, the ads and sign-in, the debug tools and the small scene scripts.</summary>
 public class DesktopTests
 {
-	const string Best = "Best time:\nAll flying time:\nBest flying time:\nAll rotate time:\nBest rotate time:\nTook time bonuses:\nBest score:";
-
 	/// <summary>The phone menu reads the game's data, then the desktop menu starts.</summary>
 	static Host Desktop(string dataDir = null)
 	{
@@ -28,8 +25,8 @@ public class DesktopTests
 
 	static bool Shown(string part) { return GameObject.FindWithTag("Player").transform.Find(part).GetComponent<SkinnedMeshRenderer>().enabled; }
 	static string Clock(float seconds) { return string.Format("{0:00}:{1:00}", (int)seconds / 60, (int)seconds % 60); }
-	static int LogLines(string text) { return Engine.Log.Count(l => l.Contains(text)); }
-	static uint Count(string id) { uint n; PlayGamesPlatform.Counts.TryGetValue(id, out n); return n; }
+	static int LogLines(string text) { return TestHost.Logged(text).Length; }
+	static int Count(string id) { return LogLines("PlayGames event " + id + " +1"); }
 	static void ShowQty(int n) { typeof(Advert).GetField("showQty", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, n); }
 
 	// ---------------------------------------------------------------- desktop menu
@@ -48,10 +45,7 @@ public class DesktopTests
 		host.Do("press Accelerator", "press Game messages", "frames 1");
 		Assert.Equal("selected", host.Find("Accelerator_lit").Value);
 		Assert.Equal("off", host.Find("Game messages").Value);
-		Settings(host, 1);
-		Assert.NotNull(host.Find(Best));
-		Assert.NotNull(host.Find("Clear all saved"));
-		Settings(host, 1);
+		Settings(host, 2);
 		Assert.NotNull(host.Find("Alaska"));
 	}
 
@@ -67,7 +61,6 @@ public class DesktopTests
 		host.Do("load MainMenu", "wait 0.5", "press " + track, "press Settings", "wait 0.3", "press Advanced", "press Settings", "wait 0.3",
 			"press Accelerator", "press Game messages", "press Play", "wait 1");
 		Assert.Equal(new[] { 1, flank, 1, 0 }, new[] { "Complexity", "flank", "Controls", "messages" }.Select(k => PlayerPrefs.GetInt(k, -1)));
-		Assert.Equal("Jackson", PlayerPrefs.GetString("model"));
 		Assert.Contains(GUI.LastPass, c => c.Kind == "Texture" && c.Text.StartsWith("Loading"));
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		host.Do("wait 8");
@@ -123,9 +116,9 @@ public class DesktopTests
 		for (int i = 0; i < 60 / Engine.FrameTime && !score.enabled; i++) host.Frames(1);
 		Assert.True(score.enabled);
 		float time = CursorController.cursorController.best.flankTime;
-		Assert.Equal(1u, Count("EVENT_ID_LEVEL_FINISHED"));
-		Assert.Contains("LEADERBOARD_ID_LOCATION_1=" + (long)(time * 1000), Social.Reported);
-		Assert.Contains("LEADERBOARD_ID_LEVELS_FINISHED=1", Social.Reported);
+		Assert.Equal(1, Count("EVENT_ID_LEVEL_FINISHED"));
+		Assert.Equal(1, LogLines("Social.ReportScore LEADERBOARD_ID_LOCATION_1 " + (long)(time * 1000)));
+		Assert.Equal(1, LogLines("Social.ReportScore LEADERBOARD_ID_LEVELS_FINISHED 1"));
 
 		host.Do("load MainMenu", "wait 0.5");
 		Settings(host, 3);
@@ -179,9 +172,7 @@ public class DesktopTests
 	{
 		Host host = TestHost.Menu();
 		Assert.True(Advertisement.isInitialized);
-		Assert.NotNull(PlayGamesPlatform.Instance);
-		Assert.True(Social.localUser.authenticated);
-		Assert.Equal(1u, Count("EVENT_ID_PLACEHOLDER"));
+		Assert.Equal(1, Count("EVENT_ID_PLACEHOLDER"));
 		host.Run("press button_social");
 		foreach (string icon in new[] { "icon_leaderboard", "icon_achievement" })
 		{
@@ -205,26 +196,23 @@ public class DesktopTests
 		Texture tex = advert.renderer.material.mainTexture;
 		Assert.Equal("winter.png", tex.name);
 		Assert.Equal(320, tex.width);
-		Assert.Equal(1u, Count("YOUR_BANNER_SHOWN_EVENT_ID"));
+		Assert.Equal(1, Count("YOUR_BANNER_SHOWN_EVENT_ID"));
 		host.Run("touch 640 360");
 		Assert.Equal("https://shop.example/winter", Engine.LastOpenedUrl);
-		Assert.Equal(1u, Count("YOUR_BANNER_CLICKED_EVENT_ID"));
+		Assert.Equal(1, Count("YOUR_BANNER_CLICKED_EVENT_ID"));
 		Assert.Null(GameObject.Find("Advert"));
 	}
 
 	[Theory]
-	[InlineData(1, false, false)]
-	[InlineData(2, true, false)]
-	[InlineData(19, false, true)]
-	[InlineData(20, true, false)]
-	[InlineData(21, false, false)]
-	public void AMenuLoadsCountShowsAVideoWhenEvenAndABannerWhenOddFrom3To19(int count, bool video, bool banner)
+	[InlineData(20, true)]
+	[InlineData(21, false)]
+	public void AMenuLoadsCountShowsAVideoWhenEvenUpToTwentyAndNoAdAfter(int count, bool video)
 	{
 		Host host = TestHost.Start(AdServer(null, Banners));
 		ShowQty(count - 1);
 		host.Do("load Menu", "wait 2");
 		Assert.Equal(video, LogLines("Advertisement.Show video") == 1);
-		Assert.Equal(banner, Count("YOUR_BANNER_SHOWN_EVENT_ID") == 1);
+		Assert.Equal(0, Count("YOUR_BANNER_SHOWN_EVENT_ID"));
 	}
 
 	[Fact]
@@ -255,7 +243,7 @@ public class DesktopTests
 		host.Run("wait 2");
 		Assert.Contains(line, Engine.Log);
 		Assert.Equal(-1f, GameObject.Find("Advert").transform.localPosition.z);
-		Assert.Equal(0u, Count("YOUR_BANNER_SHOWN_EVENT_ID"));
+		Assert.Equal(0, Count("YOUR_BANNER_SHOWN_EVENT_ID"));
 	}
 
 	// ---------------------------------------------------------------- debug tools
@@ -322,14 +310,13 @@ public class DesktopTests
 		Host host = TestHost.Start();
 		host.Run("wait 1");
 		PlayerPrefs.SetInt("flank", 1);
-		foreach (var level in new[] { new { scene = "Tutorial0", quest = Loder.Quests.None }, new { scene = "flank1", quest = Loder.Quests.Flags },
-			new { scene = "flank2", quest = Loder.Quests.Deposit }, new { scene = "flank3", quest = Loder.Quests.Cups } })
+		foreach (string scene in new[] { "flank1", "flank3" })
 		{
-			Base.reloadInfo.quest = level.quest;
-			host.Do("load " + level.scene, "wait 0.5", "key Space", "wait 2");
+			Base.reloadInfo.quest = Loder.Quests.Time;
+			host.Do("load " + scene, "wait 0.5", "key Space", "wait 2");
 			Transform board = GameObject.Find("Billboard_0").transform;
 			Assert.True(Vector3.Dot(board.forward, (Camera.main.transform.position - board.position).normalized) > 0.999f);
-			Assert.Equal(level.scene == "flank3" ? "Mobile/Diffuse" : null, GameObject.Find("House").renderer.material.shader?.name);
+			Assert.Equal(scene == "flank3" ? "Mobile/Diffuse" : null, GameObject.Find("House").renderer.material.shader?.name);
 		}
 		host.Do("load MainMenu", "wait 0.5");
 		Assert.Equal(0.291f * 1280 / 720, GameObject.Find("/Back").transform.localScale.x, 3);

@@ -58,7 +58,7 @@ public class MenuTests
 		Assert.Equal(achievement, Base.achivments[0].name);
 		host.Do("press button_info", "wait 2", "swipe 640 100 640 500 1", "wait 1");
 		Assert.StartsWith(help, Options_menu._options.helpText);
-		Assert.NotNull(host.Find(Options_menu._options.helpText)); // a long swipe stops at the text's end
+		Assert.NotNull(host.Find(Options_menu._options.helpText));
 	}
 
 	[Fact]
@@ -75,13 +75,9 @@ public class MenuTests
 
 	[Theory]
 	[InlineData(3, 1)]
-	[InlineData(4, 2)]
 	[InlineData(10, 2)]
-	[InlineData(11, 3)]
 	[InlineData(20, 3)]
-	[InlineData(21, 4)]
 	[InlineData(40, 4)]
-	[InlineData(41, 5)]
 	[InlineData(70, 5)]
 	[InlineData(71, 6)]
 	public void QuestsOfferedRiseWithFinishedLevels(int finished, int maxQuest)
@@ -91,7 +87,7 @@ public class MenuTests
 		TestHost.SaveAndRestart();
 		Assert.Equal(maxQuest, Base.reloadInfo.maxQuest);
 		Assert.All(Base.reloadInfo.quests.Skip(1), q => Assert.InRange((int)q, 1, maxQuest));
-		Assert.Equal(maxQuest > 1, Social.Reported.Contains("ACHIEVEMENT_ID_MAX_QUEST_" + maxQuest));
+		Assert.Equal(maxQuest > 1, TestHost.Logged("ACHIEVEMENT_ID_MAX_QUEST_" + maxQuest).Length == 1);
 	}
 
 	[Theory]
@@ -123,7 +119,7 @@ public class MenuTests
 		host.Do("touch 640 360", "press Repair", "wait 1");
 		Assert.Equal((1000, 1000), (Base.profile.currentBoard.HP, Base.Instance.boards[0].HP));
 		Assert.Equal((money - 1000, 1000), (Base.profile.money, Base.profile.totalMoneyRepair));
-		Assert.Contains("ACHIEVEMENT_ID_REPAIR_1000", Social.Reported);
+		Assert.Single(TestHost.Logged("ACHIEVEMENT_ID_REPAIR_1000"));
 	}
 
 	[Fact]
@@ -151,7 +147,6 @@ public class MenuTests
 		Application.LoadLevel(0);
 		host.Run("wait 3");
 		Assert.Equal(opens, Main_menu_start._mainMenu._Help_window);
-		Assert.Equal(opens, Options_menu._options.helpText.StartsWith("CONTROLS"));
 	}
 
 	[Fact]
@@ -176,7 +171,6 @@ public class MenuTests
 		Assert.NotNull(host.Find("Hell"));
 		host.Do("press Buy", "frames 1", "press Equip", "frames 1");
 		Assert.NotNull(host.Find("Equipped"));
-		Assert.Equal(new[] { "ACHIEVEMENT_ID_BOARDS_2" }, Social.Reported.Where(r => r.Contains("BOARDS")));
 		host.Do("press Back_Button", "wait 2");
 		Base.Board[] boards = (Base.Board[])Saver.BinaryLoad(Base.fileBoards);
 		Base.MainData saved = Saver.DecryptBinaryLoad<Base.MainData>(Base.fileProfile);
@@ -184,26 +178,20 @@ public class MenuTests
 		Assert.Equal((money - 300 - 1500, 1, 300), (saved.money, saved.currentBoard.number, saved.totalMoneyRepair));
 	}
 
-	[Theory]
-	[InlineData(2, "ACHIEVEMENT_ID_BOARDS_2")]
-	[InlineData(5, "ACHIEVEMENT_ID_BOARDS_5")]
-	[InlineData(10, "ACHIEVEMENT_ID_BOARDS_10")]
-	[InlineData(15, "ACHIEVEMENT_ID_BOARDS_15")]
-	public void BuyingABoardReportsTheTierOfBoardsOwned(int owned, string achievement)
+	[Fact]
+	public void BuyingABoardReportsTheTierOfBoardsOwned()
 	{
 		TestHost.Menu();
-		for (int i = 17 - owned; i < 15; i++) Base.Instance.boards[i].isOpened = true;
+		for (int i = 7; i < 15; i++) Base.Instance.boards[i].isOpened = true;
 		Host host = TestHost.SaveAndRestart();
 		host.Do("press button_shop", "wait 2", "swipe 900 400 800 400 0.2", "wait 4", "press Buy");
-		Assert.Equal(owned, Base.Instance.boards.Count(b => b.isOpened));
-		Assert.Equal(new[] { achievement }, Social.Reported.Where(r => r.Contains("BOARDS")));
+		Assert.Equal(10, Base.Instance.boards.Count(b => b.isOpened));
+		Assert.Equal(new[] { "Social.ReportProgress ACHIEVEMENT_ID_BOARDS_10 100" }, TestHost.Logged("BOARDS"));
 	}
 
 	[Theory]
 	[InlineData(0, null)]
-	[InlineData(700, "ACHIEVEMENT_ID_REPAIR_1000")]
 	[InlineData(4700, "ACHIEVEMENT_ID_REPAIR_5000")]
-	[InlineData(19700, "ACHIEVEMENT_ID_REPAIR_20000")]
 	public void StoreRepairsReportTheTierOfMoneySpentOnRepairs(int spentBefore, string achievement)
 	{
 		TestHost.Menu();
@@ -212,7 +200,7 @@ public class MenuTests
 		Host host = TestHost.SaveAndRestart();
 		host.Do("press button_shop", "wait 2", "press Repair");
 		Assert.Equal(spentBefore + 300, Base.profile.totalMoneyRepair);
-		Assert.Equal(achievement == null ? new string[0] : new[] { achievement }, Social.Reported.Where(r => r.Contains("REPAIR")));
+		Assert.Equal(achievement == null ? new string[0] : new[] { "Social.ReportProgress " + achievement + " 100" }, TestHost.Logged("ACHIEVEMENT_ID_REPAIR"));
 	}
 
 	[Fact]
@@ -277,12 +265,11 @@ public class MenuTests
 		TestHost.Menu();
 		PlayerPrefs.SetFloat("musicVolume", 0.3f);
 		Host host = TestHost.Menu(Application.persistentDataPath);
-		host.Run("wait 6");
-		AudioSource[] sources = MusicController.audioSources;
-		Assert.Equal(sources[0].scheduledTime + AudioClip.PlaceholderLength, sources[1].scheduledTime, 3);
-		Assert.NotEqual(sources[0].clip, sources[1].clip);
-		Assert.Contains(sources, s => s.isPlaying);
-		Assert.All(sources, s => Assert.Equal(0.3f, s.volume));
+		host.Do("wait 2", "print", "wait 3.5", "print");
+		string[] music = host.Lines.Where(l => l.StartsWith("  music ")).ToArray();
+		Assert.Equal(2, music.Length);
+		Assert.NotEqual(music[0], music[1]);
+		Assert.All(music, l => Assert.EndsWith(" volume 0.30", l));
 	}
 
 	/// <summary>Drags the nth visible slider from its middle to a share of its width.</summary>

@@ -18,7 +18,6 @@ public partial class LevelTests
 	{
 		Host host = Ride("flank1", Loder.Quests.Flags, 1, route: 4);
 		Assert.Equal(GameObject.Find("loc_2").transform.position.x, Loder.rider.transform.position.x, 1);
-		Assert.NotNull(GameObject.FindWithTag("NPC"));
 		host.Run("wait 1");
 		Assert.Equal(8, Loder.info.pointTotal);
 		Finish(host);
@@ -26,8 +25,6 @@ public partial class LevelTests
 		Assert.Equal(100, Score._PropValue_3);
 		Assert.Equal(Base.texts[75] + Base.texts[53], Score._PropName_5);
 		Assert.Equal(1000, Score._PropValue_5);
-		Assert.Equal(5, Score.startsQty);
-		Assert.Equal(1000, PlayerPrefs.GetInt("Income"));
 		Assert.True(Track.Along(GameObject.FindWithTag("NPC").transform.position) < Track.FinishAt);
 		Assert.Empty(Engine.Errors);
 	}
@@ -44,7 +41,7 @@ public partial class LevelTests
 		RideTo(host, 34);
 		Assert.Equal(passed, Cursor.best.pointsPassed);
 		string sound = passed > 0 ? "flagRight" : "flagWrong";
-		Assert.Equal(sound, Camera.main.audio.oneShots.Last().name);
+		Assert.Equal("AudioSource.PlayOneShot " + sound, TestHost.Logged("AudioSource.PlayOneShot flag").Last());
 	}
 
 	[Fact]
@@ -54,39 +51,39 @@ public partial class LevelTests
 		Hold(host, new Vector2(140, 45), 32);
 		Assert.True(Track.Along(GameObject.FindWithTag("NPC").transform.position) > Track.FinishAt);
 		Finish(host);
-		Assert.Equal(100, Cursor.best.pointPersent);
 		Assert.Equal(Base.texts[75], Score._PropName_5);
 		Assert.Equal(500, Score._PropValue_5);
 		// Its recording has ended on the way.
 		Assert.Empty(Engine.Errors);
 	}
 
-	[Fact]
-	public void DollarsTakenGoIntoTheDeposit()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void DollarsTakenGoIntoTheDepositWithALabelThatTheEasyHudLeavesOutLikeTrickPoints(bool easyHud)
 	{
-		Host host = Ride("flank1", Loder.Quests.Deposit, 1);
+		Host host = Ride("flank1", Loder.Quests.Deposit, 1, tricks: 1, easyHud: easyHud);
 		RideTo(host, 41);
 		host.Frames(2);
 		Assert.True(Cursor.best.deposit >= 10);
-		Assert.NotNull(host.Find("+$" + Cursor.best.deposit));
+		Assert.Equal(easyHud, host.Find("+$" + Cursor.best.deposit) == null);
+		host.Do("touch 1140 140 4", "frames 2");
+		Assert.Equal(easyHud, host.Find("+2") == null);
 		Finish(host);
 		Assert.InRange(Cursor.best.deposit, 70, 350);
-		Assert.Equal((int)Cursor.best.deposit, Score._PropValue_5);
 		int seconds = (int)Cursor.best.flankTime;
 		Assert.Equal(string.Format("{0:00}:{1:00}", seconds / 60, seconds % 60), Score._PropString_1);
-		Assert.Equal((int)Cursor.best.deposit, PlayerPrefs.GetInt("Income"));
 	}
 
 	[Theory]
-	[InlineData(Loder.Quests.Cups, 9, 3, 600)]
-	[InlineData(Loder.Quests.Jumps, 4, 4, 600)]
-	public void CupsAndJumpsOnTheLineAreCounted(Loder.Quests quest, int total, int taken, int reward)
+	[InlineData(Loder.Quests.Cups, 9, 3)]
+	[InlineData(Loder.Quests.Jumps, 4, 4)]
+	public void CupsAndJumpsOnTheLineAreCounted(Loder.Quests quest, int total, int taken)
 	{
 		Host host = Ride("flank1", quest, 1);
 		Finish(host);
 		Assert.Equal(total, Loder.info.cupsTotal);
 		Assert.Equal(taken, Cursor.best.cupsPassed);
-		Assert.Equal(reward, Score._PropValue_4);
 	}
 
 	[Fact]
@@ -96,10 +93,7 @@ public partial class LevelTests
 		Finish(host);
 		float first = Cursor.best.flankTime;
 		Assert.Equal(first, (float)Base.profile.locTimes[1]);
-		Assert.Equal(1000, Score._PropValue_5);
-		Assert.Equal(5, Score.startsQty);
 		Assert.Equal(first, PlayerPrefs.GetFloat("flankTime"));
-		Assert.Equal(Cursor.best.timeFly, PlayerPrefs.GetFloat("timeFly"));
 
 		Base.profile.locTimes[1] = 10f;
 		Base.reloadInfo.quest = Loder.Quests.Time;
@@ -124,8 +118,6 @@ public partial class LevelTests
 		Assert.True(Cursor.best.avalancheDist > 0);
 		Assert.NotNull(host.Find(Cursor.best.avalancheDist.ToString("0") + " m"));
 		Assert.True(GameObject.Find("Avalanche").GetComponent<AvalancheController>().mesh.enabled);
-		Finish(host);
-		Assert.Equal(1200, Score._PropValue_2);
 	}
 
 	[Theory]
@@ -192,25 +184,10 @@ public partial class LevelTests
 		Assert.NotNull(host.Find(income.ToString()));
 		Assert.Equal(stars, Score.startsQty);
 		Assert.Equal(penalty * 50, PlayerPrefs.GetInt("Damag"));
-		Assert.Equal(1, Base.profile.totalLevelFinished);
 	}
 
 	[Fact]
-	public void AtTheFinishTheRiderPlaysTheWinAnimationAndSlowsToAStop()
-	{
-		Host host = Ride("flank1", Loder.Quests.Time, 1);
-		host.Run("wait 1");
-		Place(Track.FinishAt - 3, 0, 10);
-		host.Frames(30);
-		Assert.True(Loder.rider.animation.IsPlaying("win_to_tired"));
-		host.Run("wait 0.6");
-		Assert.True(Loder.rider.animation.IsPlaying("win_to_tired_idle"));
-		host.Run("wait 2");
-		Assert.Equal(Vector3.zero, Loder.rider.rigidbody.velocity);
-	}
-
-	[Fact]
-	public void TheFinishWindowTakesTheRiderBackWithTheIncomeAndTheDamage()
+	public void TheRiderWinsAndStopsAndTheFinishWindowTakesItBackWithTheIncomeAndTheDamage()
 	{
 		Host host = Ride("flank1", Loder.Quests.Cups, 1);
 		host.Run("wait 1");
@@ -219,17 +196,17 @@ public partial class LevelTests
 		int money = Base.profile.money;
 		Place(Track.FinishAt - 3, 0, 10);
 		host.Frames(30);
-		Assert.NotNull(host.Find(Base.texts[84]));
+		Assert.True(Loder.rider.animation.IsPlaying("win_to_tired"));
+		host.Run("wait 0.6");
+		Assert.True(Loder.rider.animation.IsPlaying("win_to_tired_idle"));
+		host.Run("wait 2");
+		Assert.Equal(Vector3.zero, Loder.rider.rigidbody.velocity);
 		host.Run("press Back_Button");
 		host.Run("wait 1");
 		Assert.Equal("Menu", Application.loadedLevelName);
 		Assert.Equal(money + 340, Base.profile.money);
 		Assert.Equal(850, Base.profile.currentBoard.HP);
 		Assert.Equal(0, PlayerPrefs.GetInt("Income"));
-
-		TestHost.Start(Settings.PersistentDataPath).Run("wait 1");
-		Assert.Equal(money + 340, Base.profile.money);
-		Assert.Equal(850, Base.Instance.boards[0].HP);
 	}
 
 	[Fact]

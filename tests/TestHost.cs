@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -45,6 +46,9 @@ static class TestHost
 		Assert.DoesNotContain(host.Lines, line => line.StartsWith("no visible control") || line.StartsWith("bad command"));
 		Assert.Empty(StandIn.Engine.Errors);
 	}
+
+	/// <summary>The engine's log lines that hold the text.</summary>
+	public static string[] Logged(string text) { return StandIn.Engine.Log.Where(l => l.Contains(text)).ToArray(); }
 
 	public static string NewFolder()
 	{

@@ -1,8 +1,7 @@
 // Stand-ins for the pieces of the Play Games plug-in that the game's scripts use but that src/ does
 // not hold: PlayGamesPlatform (DebugLogEnabled, Activate, Instance.Events.IncrementEvent), the
 // GooglePlayGames.BasicApi.Events namespace, PlatformConfiguration and the Android Status type. No
-// service is reached; an event increment is logged and counted.
-using System.Collections.Generic;
+// service is reached; an event increment is logged.
 using UnityEngine;
 
 namespace GooglePlayGames.BasicApi.Events
@@ -34,23 +33,14 @@ namespace GooglePlayGames
 			public void IncrementEvent(string eventId, uint stepsToIncrement)
 			{
 				Debug.Log("PlayGames event " + eventId + " +" + stepsToIncrement);
-				uint count;
-				Counts.TryGetValue(eventId, out count);
-				Counts[eventId] = count + stepsToIncrement;
 			}
 		}
 
-		/// <summary>Each event's total, for the tests' eyes.</summary>
-		public static readonly Dictionary<string, uint> Counts = new Dictionary<string, uint>();
 		public static bool DebugLogEnabled;
 		public static PlayGamesPlatform Instance { get; private set; }
 		public IEventsClient Events { get; private set; }
 
-		internal static void Reset()
-		{
-			Instance = null;
-			Counts.Clear();
-		}
+		internal static void Reset() { Instance = null; }
 
 		public static PlayGamesPlatform Activate()
 		{

@@ -78,7 +78,7 @@ namespace UnityEngine
 		static object hot, focus;
 		static List<GuiControl> pass = new List<GuiControl>();
 
-		public static Color color = Color.white, backgroundColor = Color.white, contentColor = Color.white;
+		public static Color color = Color.white, backgroundColor = Color.white;
 		public static int depth;
 		public static GUISkin skin { get { return current ?? GUISkin.Default; } set { current = value; } }
 
@@ -97,7 +97,7 @@ namespace UnityEngine
 			caller = mb;
 			index = 0;
 			current = null;
-			color = backgroundColor = contentColor = Color.white;
+			color = backgroundColor = Color.white;
 			depth = 0;
 			frames.Clear();
 			frame = new Frame { offset = Vector2.zero, clip = new Rect(0, 0, Screen.width, Screen.height) };

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's rendering, animation and audio components (Camera, Renderer,
 // Material, Texture2D, Mesh, Light, ParticleSystem, LineRenderer, GUITexture, Animation, AudioSource,
 // AudioClip ...). No renderer and no sound: they keep the state the game's scripts set and read.
-// Animations and sounds play for a fixed placeholder length, so isPlaying ends as the game expects.
+// Animations and sounds play for a fixed placeholder length, so isPlaying ends as the game expects;
+// a sound played once is logged.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -306,9 +307,6 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool mute, loop;
-		/// <summary>What was played, for the host's and the tests' eyes.</summary>
-		public readonly List<AudioClip> oneShots = new List<AudioClip>();
-		public double scheduledTime { get { return startedAt; } }
 		public bool isPlaying
 		{
 			get
@@ -321,6 +319,6 @@ namespace UnityEngine
 		public void PlayScheduled(double t) { startedAt = t; }
 		public void Stop() { startedAt = double.MaxValue; }
 		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { oneShots.Add(c); }
+		public void PlayOneShot(AudioClip c, float volumeScale) { Debug.Log("AudioSource.PlayOneShot " + c.name); }
 	}
 }

@@ -18,7 +18,7 @@ namespace UnityEngine
 	}
 
 	public enum RuntimePlatform { WindowsPlayer, Android, IPhonePlayer }
-	public enum SystemLanguage { English, Russian, German, French, Unknown }
+	public enum SystemLanguage { English, Russian, Unknown }
 
 	public static class Application
 	{

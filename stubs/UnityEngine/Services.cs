@@ -3,7 +3,6 @@
 // scores and their UIs). They reach no server: each call is logged, the ad service is ready once
 // initialised and the sign-in succeeds.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.SocialPlatforms
 {
@@ -32,25 +31,17 @@ namespace UnityEngine
 		}
 
 		static LocalUser user = new LocalUser();
-		/// <summary>Achievement ids reported at 100 and leaderboard scores, for the tests' eyes.</summary>
-		public static readonly List<string> Reported = new List<string>();
 
 		public static ILocalUser localUser { get { return user; } }
-		internal static void Reset()
-		{
-			user = new LocalUser();
-			Reported.Clear();
-		}
+		internal static void Reset() { user = new LocalUser(); }
 		public static void ReportProgress(string id, double progress, Action<bool> callback)
 		{
 			Debug.Log("Social.ReportProgress " + id + " " + progress);
-			Reported.Add(id);
 			callback(user.authenticated);
 		}
 		public static void ReportScore(long score, string board, Action<bool> callback)
 		{
 			Debug.Log("Social.ReportScore " + board + " " + score);
-			Reported.Add(board + "=" + score);
 			callback(user.authenticated);
 		}
 		public static void ShowLeaderboardUI() { Debug.Log("Social.ShowLeaderboardUI"); }
