@@ -98,9 +98,15 @@ public sealed class Host
 	public void Print()
 	{
 		string money = Base.profile.name != null ? "  money $" + Base.profile.money.ToString("N0") : string.Empty;
-		string rider = Loder.rider != null ? string.Format("  rider at {0} heading {1:0} speed {2:0.0} playing {3}{4}", Loder.rider.transform.position, Loder.rider.transform.eulerAngles.y, Loder.rider.rigidbody.velocity.magnitude,
-			string.Join(",", LevelScene.RiderClips.Where(c => Loder.rider.animation.IsPlaying(c) && Loder.rider.animation[c].blendMode == AnimationBlendMode.Blend)),
-			Loder.rider.transform.Find("audioMain").audio.isPlaying ? " sound " + Loder.rider.transform.Find("audioMain").audio.clip.name : string.Empty) : string.Empty;
+		string rider = string.Empty;
+		if (Loder.rider != null)
+		{
+			Animation clips = Loder.rider.animation;
+			AudioSource sound = Loder.rider.transform.Find("audioMain").audio;
+			rider = string.Format("  rider at {0} heading {1:0} speed {2:0.0} playing {3}{4}", Loder.rider.transform.position, Loder.rider.transform.eulerAngles.y, Loder.rider.rigidbody.velocity.magnitude,
+				string.Join(",", LevelScene.RiderClips.Where(c => clips.IsPlaying(c) && clips[c].blendMode == AnimationBlendMode.Blend)),
+				sound.isPlaying ? " sound " + sound.clip.name : string.Empty);
+		}
 		Say(string.Format("== {0}  t={1:0.00}s{2}{3}", Application.loadedLevelName, Time.time, money, rider));
 		foreach (GuiControl c in GUI.LastPass.Where(c => c.Visible && c.Kind != "Group" && (c.Text.Length > 0 || c.Style.Length > 0)))
 			Say("  " + c);
