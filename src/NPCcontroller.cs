@@ -147,9 +147,9 @@ public class NPCcontroller : MonoBehaviour {
 		// gives index 6.5, so the body sits halfway between samples 6 and 7.
 		float pathIndex = (Time.timeSinceLevelLoad - startTime) / timeStep;
 		int np = (int)Mathf.Floor(pathIndex);
-		// The end of the recording is detected by an unfilled slot after the current sample; the
-		// win animation starts and replay stops there.
-		if (traffic[np+1].pos == null)
+		// The end of the recording is detected by the array's end or an unfilled slot after the
+		// current sample; the win animation starts and replay stops there.
+		if (np + 1 >= traffic.Length || traffic[np+1].pos == null)
 		{
 			StartCoroutine(PlayWinAnimation());
 			start = false;

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -54,6 +55,20 @@ public partial class LevelTests
 		Assert.Equal(Base.texts[75], Score._PropName_5);
 		Assert.Equal(500, Score._PropValue_5);
 		// Its recording has ended on the way.
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void ARecordingThatFillsItsSlotsEndsTheNpcsReplayAtItsLastSample()
+	{
+		Host host = Ride("flank1", Loder.Quests.Flags, 1, route: 4);
+		NPCcontroller npc = GameObject.FindWithTag("NPC").GetComponent<NPCcontroller>();
+		FieldInfo traffic = typeof(NPCcontroller).GetField("traffic", BindingFlags.NonPublic | BindingFlags.Instance);
+		traffic.SetValue(npc, ((NPCcontroller.MoveData[])traffic.GetValue(npc)).Take(20).ToArray());
+		host.Run("wait 6");
+		Vector3 end = npc.transform.position;
+		host.Run("wait 1");
+		Assert.Equal(end, npc.transform.position);
 		Assert.Empty(Engine.Errors);
 	}
 
