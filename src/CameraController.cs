@@ -111,6 +111,9 @@ public class CameraController : MonoBehaviour {
 	
 	void LateUpdate()
 	{
+		// Until Start has found the target and the move controller, the delegates are unset and
+		// there is nothing to follow.
+		if (setCurrentMapGO == null) return;
 		setCurrentMapGO();
 
 		// On the ground the yaw always follows. In the air it follows at 0.02 for 0.15 s after a
