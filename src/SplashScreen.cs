@@ -66,14 +66,9 @@ public class SplashScreen : MonoBehaviour
 	
 	void Start()
 	{
-		if (logoPositioning == LogoPositioning.Centered)
-		{
-			splashLogoPos.x = Screen.width * 0.5f - splashLogo_back.width * 0.5f;
-			splashLogoPos.y = Screen.height * 0.5f - splashLogo_back.height * 0.5f;
-			splashLogoPos.width = splashLogo_back.width;
-			splashLogoPos.height = splashLogo_back.height;
-		}
-		else
+		// A centred logo takes the picture's size, so SetBackTexture places it once the picture is
+		// loaded.
+		if (logoPositioning == LogoPositioning.Stretched)
 		{
 			splashLogoPos.x = 0;
 			splashLogoPos.y = 0;
@@ -218,6 +213,13 @@ public class SplashScreen : MonoBehaviour
 		try
 		{
 			splashLogo_back = (Texture2D) Resources.Load(fileName);
+			if (logoPositioning == LogoPositioning.Centered)
+			{
+				splashLogoPos.x = Screen.width * 0.5f - splashLogo_back.width * 0.5f;
+				splashLogoPos.y = Screen.height * 0.5f - splashLogo_back.height * 0.5f;
+				splashLogoPos.width = splashLogo_back.width;
+				splashLogoPos.height = splashLogo_back.height;
+			}
 		}
 		catch (Exception e)
 		{
