@@ -193,9 +193,9 @@ public class Loder : MonoBehaviour
 	
 	void Update()
 	{
-		// Input is ignored while the OldCamera object still exists. On the first key press after
-		// that, the music volume is doubled.
-		if (!oldCamera && Input.anyKeyDown)
+		// Input is ignored while the OldCamera object still exists and while the helicopter drop
+		// is pending. On the first key press after that, the music volume is doubled.
+		if (!oldCamera && Input.anyKeyDown && !IsInvoking("Helicopter_away_2"))
 		{
 			MusicController.audioSources[0].volume *= 2;
 			MusicController.audioSources[1].volume *= 2;

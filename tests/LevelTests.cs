@@ -100,10 +100,14 @@ public partial class LevelTests
 		Assert.Equal(seat.position, Loder.rider.transform.position);
 		Assert.True(Loder.rider.animation.IsPlaying("heli_idle"));
 
+		float volume = MusicController.audioSources[0].volume;
 		host.Run("key Space");
 		Assert.True(Loder.rider.animation.IsPlaying("heli_jump"));
 		Assert.True(GameObject.Find("Helicopter").animation.IsPlaying("heli_out"));
 		Assert.False(Mover.enabled);
+		// A second key during the drop's delay changes nothing.
+		host.Run("key Space");
+		Assert.Equal(volume * 2, MusicController.audioSources[0].volume);
 		host.Run("wait 3");
 		Assert.True(Mover.enabled);
 		Assert.True(Mover.info.onSurface);
