@@ -47,11 +47,11 @@ public class MusicController : MonoBehaviour {
 	private IEnumerator Player() {
 		while(true) {
 			double time = AudioSettings.dspTime;
-			// Polled every 2 seconds. It queues the next track once less than 1 second remains.
+			// Polled every half second, so it queues the next track while less than 1 second remains.
 			if (time + 1.0 > nextEventTime) {
 				PlayTrack();
 			}
-			yield return new WaitForSeconds(2);
+			yield return new WaitForSeconds(0.5f);
 		}
 	}
 

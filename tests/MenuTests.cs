@@ -265,9 +265,10 @@ public class MenuTests
 		TestHost.Menu();
 		PlayerPrefs.SetFloat("musicVolume", 0.3f);
 		Host host = TestHost.Menu(Application.persistentDataPath);
-		host.Do("wait 2", "print", "wait 3.5", "print");
+		// The next track is queued before the first ends, with no gap between them.
+		host.Do("wait 2", "print", "wait 2.5", "print", "wait 1", "print");
 		string[] music = host.Lines.Where(l => l.StartsWith("  music ")).ToArray();
-		Assert.Equal(2, music.Length);
+		Assert.Equal(3, music.Length);
 		Assert.NotEqual(music[0], music[1]);
 		Assert.All(music, l => Assert.EndsWith(" volume 0.30", l));
 	}
