@@ -741,7 +741,8 @@ public class MoveController : MonoBehaviour {
         else if (distF < -0.02f || distB < -0.02f) {
 
             //Подтягиваем игрока к поверхности.
-            snap = mTrans.position + Vector3.up * Mathf.Abs(distF);
+            // The lift is the depth of the deeper ray point, front or back.
+            snap = mTrans.position + Vector3.up * Mathf.Abs(Mathf.Min(distF, distB));
 
         }
 
