@@ -347,30 +347,35 @@ public class Animator_OWN : MonoBehaviour
 		down_hard.weight = 0;
 		down_hard.enabled = false;
 		
-		// These four reuse the same clip names as the layer-2 corrections, but here they are set
-		// to layer 4 at weight 0. AddLeanForDot drives their normalizedTime.
-		leanL_sec = animation ["add_cor_lean_L"];
+		// These four are second states of the side-lean clips of the layer-2 corrections, set to
+		// layer 4 at weight 0, so the corrections keep their own. AddLeanForDot drives their
+		// normalizedTime.
+		animation.AddClip (animation ["add_cor_lean_L"].clip, "add_cor_lean_L_sec");
+		animation.AddClip (animation ["add_cor_lean_R"].clip, "add_cor_lean_R_sec");
+		animation.AddClip (animation ["L_add_cor_lean_L"].clip, "L_add_cor_lean_L_sec");
+		animation.AddClip (animation ["L_add_cor_lean_R"].clip, "L_add_cor_lean_R_sec");
+		leanL_sec = animation ["add_cor_lean_L_sec"];
 		leanL_sec.layer = 4;
 		leanL_sec.blendMode = AnimationBlendMode.Additive;
 		leanL_sec.wrapMode = WrapMode.ClampForever;
 		leanL_sec.weight = 0;
 		leanL_sec.enabled = true;
 		
-		leanR_sec = animation ["add_cor_lean_R"];
+		leanR_sec = animation ["add_cor_lean_R_sec"];
 		leanR_sec.layer = 4;
 		leanR_sec.blendMode = AnimationBlendMode.Additive;
 		leanR_sec.wrapMode = WrapMode.ClampForever;
 		leanR_sec.weight = 0;
 		leanR_sec.enabled = true;
 		
-		L_leanL_sec = animation ["L_add_cor_lean_L"];
+		L_leanL_sec = animation ["L_add_cor_lean_L_sec"];
 		L_leanL_sec.layer = 4;
 		L_leanL_sec.blendMode = AnimationBlendMode.Additive;
 		L_leanL_sec.wrapMode = WrapMode.ClampForever;
 		L_leanL_sec.weight = 0;
 		L_leanL_sec.enabled = true;
 		
-		L_leanR_sec = animation ["L_add_cor_lean_R"];
+		L_leanR_sec = animation ["L_add_cor_lean_R_sec"];
 		L_leanR_sec.layer = 4;
 		L_leanR_sec.blendMode = AnimationBlendMode.Additive;
 		L_leanR_sec.wrapMode = WrapMode.ClampForever;

@@ -140,6 +140,9 @@ public partial class LevelTests
 		Assert.InRange(Vector3.Distance(Camera.main.transform.position, Loder.rider.transform.position), 2f, 12f);
 		Assert.True(Camera.main.fieldOfView > 70);
 		Assert.True(Loder.rider.transform.Find("board/lt").renderer.material.color.a > 0.5f);
+		// The side-lean corrections keep their layer and weight beside the extra side lean.
+		AnimationState lean = Loder.rider.animation["add_cor_lean_L"];
+		Assert.Equal((2, 1f), (lean.layer, lean.weight));
 		Assert.Empty(Engine.Errors);
 	}
 

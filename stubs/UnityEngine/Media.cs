@@ -188,7 +188,7 @@ namespace UnityEngine
 
 	public sealed class AnimationState
 	{
-		internal AnimationClip clip;
+		public AnimationClip clip { get; internal set; }
 		bool on;
 		public string name;
 		public float speed = 1f, weight, time;
@@ -212,7 +212,7 @@ namespace UnityEngine
 		public bool playAutomatically = true;
 		public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
 
-		/// <summary>How a scene builder gives the object its clips.</summary>
+		/// <summary>How a scene builder gives the object its clips; a script adds a second state of one.</summary>
 		public void AddClip(AnimationClip clip, string name)
 		{
 			states.Add(new AnimationState { clip = clip, name = name });
