@@ -457,9 +457,9 @@ public class Options_menu : MonoBehaviour {
         _easyHUD = PlayerPrefs.GetInt("video1", 0) == 0 ? false : true;
         _postEffects = PlayerPrefs.GetInt("video2", 0) == 0 ? false : true;
 
-        // _quality is read for the slider range 0..3. The level is applied separately.
+        // _quality is read for the slider range 0..3, and the saved level is applied.
         _quality = PlayerPrefs.GetInt("quality", 0);
-        QualitySettings.SetQualityLevel(1, true);
+        QualitySettings.SetQualityLevel(_quality, true);
 
         _muteSound = PlayerPrefs.GetInt("sound", 1) == 0 ? false : true;
         // A true _muteSound, which is saved as "sound" = 1 and is the default, leaves this source
