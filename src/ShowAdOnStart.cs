@@ -21,8 +21,8 @@ public class ShowAdOnStart : MonoBehaviour {
 		if (Advertisements.isSupported)
 			Advertisements.Initialize(gameId, enableTestMode);
 	    // Sign-in is held back until the ad service reports both initialized and ready, polling
-	    // every half second; if ads are unsupported this loop never ends.
-	    while (!Advertisements.isInitialized || !Advertisements.IsReady ()) {
+	    // every half second for at most ten seconds; where ads are unsupported it is not held back.
+	    for (int i = 0; i < 20 && Advertisements.isSupported && (!Advertisements.isInitialized || !Advertisements.IsReady ()); i++) {
         yield return new WaitForSeconds (0.5f);
     }
         GooglePlayGames.PlayGamesPlatform.DebugLogEnabled = true;
