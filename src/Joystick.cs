@@ -59,8 +59,8 @@ public class Joystick : MonoBehaviour {
 	
 	void	SetNewPosition (Vector2 pos){
 		
-		defaultRect.x = pos.y - guiTouchOffset.x;
-		defaultRect.y = pos.x - guiTouchOffset.y;
+		defaultRect.x = pos.x - guiTouchOffset.x;
+		defaultRect.y = pos.y - guiTouchOffset.y;
 		
 		// The touch zone takes the moved rect before defaultRect is reset to the transform's
 		// position.
