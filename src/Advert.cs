@@ -77,7 +77,11 @@ public class Advert : MonoBehaviour
 				prt.Add(b.Name);
 			}
 		}
-
+		if (prt.Count == 0)
+		{
+			Debug.LogError("No textures in adv_settings list.");
+			yield break;
+		}
 
 		string choisen = prt[UnityEngine.Random.Range(0, prt.Count)];
 		cBanner = bannerList.FirstOrDefault(b => b.Name == choisen);
