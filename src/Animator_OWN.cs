@@ -1229,7 +1229,7 @@ public class Animator_OWN : MonoBehaviour
 
 	/// <summary>
 	/// After the win clip finishes, it runs 100 steps 0.01 s apart. Each step keeps 93% of the
-	/// velocity, so about 0.07% is left at the end (0.93^100). It also fades the music and calls
+	/// velocity, so about 0.07% is left at the end (0.93^100). It also fades the riding sound and calls
 	/// EndMover on every step, then stops the music and freezes the body.
 	/// </summary>
 	public IEnumerator PlayWinAnimation ()
@@ -1244,7 +1244,7 @@ public class Animator_OWN : MonoBehaviour
 		{
 			float speed = rigidbody.velocity.magnitude;
 			rigidbody.velocity = rigidbody.velocity.normalized * speed * 0.93f;
-			SoundsController.sounder.audioMain.volume = Mathf.Lerp(SoundsController.sounder.audio.volume, 0, 0.1f);
+			SoundsController.sounder.audioMain.volume = Mathf.Lerp(SoundsController.sounder.audioMain.volume, 0, 0.1f);
 			moveController.EndMover();
 			yield return new WaitForSeconds(0.01f);
 		}
