@@ -272,9 +272,9 @@ public class NPCcontroller : MonoBehaviour {
 		if (Physics.Raycast(locator.position, -transform.up, out hit, 1.3f, LAYER_MASK))
 		{
 			onSurface = true;
-			// Surfaces without a renderer or without the NoHeadCollision tag keep the last shadow
-			// value and rock flag.
-			if (hit.transform == null || hit.transform.renderer == null || !hit.transform.CompareTag("NoHeadCollision"))
+			// Surfaces without a renderer or without the NoHeadCollision or Rock tag keep the last
+			// shadow value and rock flag.
+			if (hit.transform == null || hit.transform.renderer == null || (!hit.transform.CompareTag("NoHeadCollision") && !hit.transform.CompareTag("Rock")))
 				return;
 
 			if (hit.transform.CompareTag("Rock"))
