@@ -134,7 +134,7 @@ public class Store : MonoBehaviour {
 			float rate=(Time.time-startTimeBack)/duration;
 			rect[0].y=Mathf.SmoothStep(0,0-Screen.height,rate);
 			rect[1].y=Mathf.SmoothStep(Screen.height*0.8f,Screen.height*0.8f+Screen.height,rate);
-			rect[2].x=Mathf.SmoothStep(Screen.width,Screen.width,rate);
+			rect[2].x=Mathf.SmoothStep(0,Screen.width,rate);
 			_Camera.position=new Vector3(Mathf.SmoothStep(4.02f,0,rate),1,-10);
 			// Keeps the menu status at None while sliding out, which blocks input until the
 			// animation ends.
