@@ -682,13 +682,12 @@ public Main_menu_start()
 					else if (touch.phase == TouchPhase.Began)
 					{
 						this.deltaTouch = 0f;
-						// A new touch stops the coast from an earlier swipe; this also stops every
-						// other coroutine on this object.
-						base.StopAllCoroutines();
+						// A new touch stops the coast from an earlier swipe.
+						base.StopCoroutine("EndOfScrool");
 					}
 					else if (touch.phase == TouchPhase.Ended && this.deltaTouch != 0f)
 					{
-						base.StartCoroutine(this.EndOfScrool());
+						base.StartCoroutine("EndOfScrool");
 					}
 				}
 			}
