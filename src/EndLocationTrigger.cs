@@ -289,8 +289,8 @@ public class EndLocationTrigger : MonoBehaviour {
 						s = (int)bestsec % 60;								
 					bestTime = string.Format("{0:00}:{1:00}", m, s);
 					// Whole seconds gained over the record, negative when slower. Stars are
-					// timeDiff / 2, so 4.6 s faster gives 4 and then 2 stars. A first run fixes
-					// timeDiff at 10, which gives 5 stars.
+					// timeDiff / 2 within 0–5, so 4.6 s faster gives 4 and then 2 stars. A first
+					// run fixes timeDiff at 10, which gives 5 stars.
 					timeDiff = (int)(bestsec - cursor.best.flankTime);
 					if(cursor.best.flankTime < bestsec)
 					{
@@ -340,7 +340,7 @@ public class EndLocationTrigger : MonoBehaviour {
 				endScore._PropName_6 = Base.texts[76];
 				endScore._PropValue_6 = (int)cursor.best.boardDamag;
 				endScore._endMessage = Base.texts[91];
-				endScore.startsQty = timeDiff/2;
+				endScore.startsQty = Mathf.Clamp(timeDiff/2,0,5);
 				PlayerPrefs.SetInt("Income",sum);
 			}
 			else if(Loder.info.quest == Loder.Quests.Avalanche)
