@@ -104,7 +104,7 @@ private void UpdateTrackGeometry() {
 		}
 	}
 
-	var letFollowSkateBoard = !character.info.fallingOn && !character.info.trickOn && !character.info.terrainRocks && character.info.flyingState == MoveController.UpDown.Land || character.info.flyingState == MoveController.UpDown.Micro;
+	var letFollowSkateBoard = !character.info.fallingOn && !character.info.trickOn && !character.info.terrainRocks && (character.info.flyingState == MoveController.UpDown.Land || character.info.flyingState == MoveController.UpDown.Micro);
 	if (!letFollowSkateBoard) {
 		inAir = true;
 		return;
