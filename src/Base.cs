@@ -437,13 +437,13 @@ public class Base : MonoBehaviour
 		// The uint cast turns a negative amount into a very large value, so add is expected to be
 		// non-negative.
 		ShowAdOnStart.AddToEvent("EVENT_ID_MONEY_EARNED",(uint)add);
-		// The ranges are exclusive, so one call unlocks only the tier that totalMoney falls into;
-		// a jump from below 5000 to 60000 unlocks only the 50000 tier.
-		if(profile.totalMoney>=5000 && profile.totalMoney < 20000)
+		// Every tier that totalMoney has reached is unlocked, so a jump from below 5000 to 60000
+		// unlocks the 5000, 20000 and 50000 tiers.
+		if(profile.totalMoney>=5000)
 		{ShowAdOnStart.UnlockAchive("ACHIEVEMENT_ID_MONEY_5000");}
-		if(profile.totalMoney>=20000 && profile.totalMoney < 50000)
+		if(profile.totalMoney>=20000)
 		{ShowAdOnStart.UnlockAchive("ACHIEVEMENT_ID_MONEY_20000");}
-		if(profile.totalMoney>=50000 && profile.totalMoney < 100000)
+		if(profile.totalMoney>=50000)
 		{ShowAdOnStart.UnlockAchive("ACHIEVEMENT_ID_MONEY_50000");}
 		if(profile.totalMoney>=100000)
 		{ShowAdOnStart.UnlockAchive("ACHIEVEMENT_ID_MONEY_100000");}
