@@ -77,6 +77,7 @@ public class Advert : MonoBehaviour
 				prt.Add(b.Name);
 			}
 		}
+
 		if (prt.Count == 0)
 		{
 			Debug.LogError("No textures in adv_settings list.");

@@ -1229,8 +1229,8 @@ public class Animator_OWN : MonoBehaviour
 
 	/// <summary>
 	/// After the win clip finishes, it runs 100 steps 0.01 s apart. Each step keeps 93% of the
-	/// velocity, so about 0.07% is left at the end (0.93^100). It also fades the riding sound and calls
-	/// EndMover on every step, then stops the music and freezes the body.
+	/// velocity, so about 0.07% is left at the end (0.93^100). It also fades the riding sound and
+	/// calls EndMover on every step, then stops that sound and freezes the body.
 	/// </summary>
 	public IEnumerator PlayWinAnimation ()
 	{
