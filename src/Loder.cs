@@ -203,9 +203,6 @@ public class Loder : MonoBehaviour
 			{
 				rider.animation.Play("heli_jump");
 				helicopter.GetComponent<Helicopter>().Helicopter_Away();
-				// The guard stops a second key press from queuing another drop while the
-				// one-second delay is pending.
-				if (!IsInvoking("Helicopter_away_2"))
 				Invoke("Helicopter_away_2", 1.0f);
 			}
 			else
