@@ -5,10 +5,6 @@ using UnityEngine;
 
 public class Main_menu_start : MonoBehaviour
 {
-public Main_menu_start()
-{
-}
-
 	/// <summary>
 	/// The static reference is cleared so it never points at a destroyed menu.
 	/// </summary>
@@ -38,46 +34,34 @@ public Main_menu_start()
 		Main_menu_start._mainMenu = this;
 		this._currentSkin = Base.Instance.skin;
 		this.startTime = Time.time;
-		float panel_h = (float)this._currentSkin.GetStyle("main_menu_top_panel").normal.background.height;
+		float panel_h = this._currentSkin.GetStyle("main_menu_top_panel").normal.background.height;
 		panel_h *= Base.interfaceRatio * 2f;
-		this.leftTouchZone = new Rect(0f, 0f, (float)Screen.width * 0.4f, (float)Screen.height);
-		Rect[] rects = this.rect;
+		this.leftTouchZone = new Rect(0f, 0f, Screen.width * 0.4f, Screen.height);
 		// The panels start off screen: top panel above, quest strip below and career block to the
 		// left. Update slides them to their places.
-		rects[0] = new Rect(0f, (float)(0 - Screen.height), (float)Screen.width, panel_h);
-		Rect[] array = this.rect;
-		array[1] = new Rect(0f, (float)Screen.height * 1.5f, (float)Screen.width, (float)Screen.height * 0.25f);
-		Rect[] array2 = this.rect;
-		array2[2] = new Rect((float)(0 - Screen.width), (float)Screen.height * 0.6f, (float)Screen.width * 0.65f, (float)Screen.height * 0.2f);
-		Rect[] array3 = this.rect;
-		array3[3] = new Rect((float)Screen.width * 0.3f, (float)Screen.height * 0.3f, (float)Screen.width * 0.4f, (float)Screen.height * 0.3f);
+		this.rect[0] = new Rect(0f, -Screen.height, Screen.width, panel_h);
+		this.rect[1] = new Rect(0f, Screen.height * 1.5f, Screen.width, Screen.height * 0.25f);
+		this.rect[2] = new Rect(-Screen.width, Screen.height * 0.6f, Screen.width * 0.65f, Screen.height * 0.2f);
+		this.rect[3] = new Rect(Screen.width * 0.3f, Screen.height * 0.3f, Screen.width * 0.4f, Screen.height * 0.3f);
 		float _w = this.rect[3].xMax - this.rect[3].xMin;
 		float _h = this.rect[3].yMax - this.rect[3].yMin;
-		Rect[] array4 = this.rect;
 		// Rects 8 and 9 are relative to the message window at rect 3, which takes the middle 40%
 		// by 30% of the screen.
-		array4[8] = new Rect(0f, _h * 0.2f, _w, _h * 0.8f);
-		Rect[] array5 = this.rect;
-		array5[9] = new Rect(_w * 0.35f, _h * 0.65f, _w * 0.3f, _h * 0.25f);
+		this.rect[8] = new Rect(0f, _h * 0.2f, _w, _h * 0.8f);
+		this.rect[9] = new Rect(_w * 0.35f, _h * 0.65f, _w * 0.3f, _h * 0.25f);
 		_w = this.rect[4].xMax - this.rect[4].xMin;
 		_h = this.rect[4].yMax - this.rect[4].yMin;
-		Rect[] array6 = this.rect;
-		array6[5] = new Rect(0f, _h * 0.2f, _w, _h);
-		Rect[] array7 = this.rect;
-		array7[6] = new Rect(_w * 0.1f, _h - panel_h - 20f, _w * 0.4f, panel_h);
-		Rect[] array8 = this.rect;
-		array8[7] = new Rect(_w * 0.5f, _h - panel_h - 20f, _w * 0.4f, panel_h);
-		Rect[] array9 = this.rect;
-		array9[10] = new Rect(_w * 0.05f, _h * 0.3f, _w * 0.45f, _h * 0.4f);
-		Rect[] array10 = this.rect;
-		array10[11] = new Rect(_w * 0.5f, _h * 0.3f, _w * 0.45f, _h * 0.4f);
-		this.back_button_panel_h = (float)this._currentSkin.GetStyle("Back_Button").normal.background.height;
+		this.rect[5] = new Rect(0f, _h * 0.2f, _w, _h);
+		this.rect[6] = new Rect(_w * 0.1f, _h - panel_h - 20f, _w * 0.4f, panel_h);
+		this.rect[7] = new Rect(_w * 0.5f, _h - panel_h - 20f, _w * 0.4f, panel_h);
+		this.rect[10] = new Rect(_w * 0.05f, _h * 0.3f, _w * 0.45f, _h * 0.4f);
+		this.rect[11] = new Rect(_w * 0.5f, _h * 0.3f, _w * 0.45f, _h * 0.4f);
+		this.back_button_panel_h = this._currentSkin.GetStyle("Back_Button").normal.background.height;
 		this.back_button_panel_h *= Base.interfaceRatio;
 		GUIStyle button = this._currentSkin.GetStyle("Button_general");
-		float button_h = (float)button.normal.background.height * Base.interfaceRatio;
-		float button_w = (float)button.normal.background.width * Base.interfaceRatio;
-		Rect[] array11 = this.rect;
-		array11[12] = new Rect((float)Screen.width * 0.7f, (float)Screen.height * 0.5f, button_w, button_h);
+		float button_h = button.normal.background.height * Base.interfaceRatio;
+		float button_w = button.normal.background.width * Base.interfaceRatio;
+		this.rect[12] = new Rect(Screen.width * 0.7f, Screen.height * 0.5f, button_w, button_h);
 		this.click1 = (AudioClip)Resources.Load("Sounds/GUI/button1");
 		this.click2 = (AudioClip)Resources.Load("Sounds/GUI/button2");
 		this.status = Main_menu_start.Status.None;
@@ -91,7 +75,6 @@ public Main_menu_start()
 		// Unused assets are freed only after the intro has had time to load what it needs.
 		yield return new WaitForSeconds(5.5f);
 		Resources.UnloadUnusedAssets();
-		yield break;
 	}
 
 	private void Update()
@@ -103,9 +86,9 @@ public Main_menu_start()
 				// Progress of the one-second slide-in; it goes past 1 after the second, and
 				// SmoothStep clamps the positions at their end values.
 				float normal = (Time.time - this.startTime) / 1f;
-				this.rect[0].y = Mathf.SmoothStep((float)(0 - Screen.height), 0f, normal);
-				this.rect[1].y = Mathf.SmoothStep((float)Screen.height * 1.5f, (float)Screen.height * 0.75f, normal);
-				this.rect[2].x = Mathf.SmoothStep((float)(0 - Screen.width), 0f, normal);
+				this.rect[0].y = Mathf.SmoothStep(-Screen.height, 0f, normal);
+				this.rect[1].y = Mathf.SmoothStep(Screen.height * 1.5f, Screen.height * 0.75f, normal);
+				this.rect[2].x = Mathf.SmoothStep(-Screen.width, 0f, normal);
 				if (normal < 1f)
 				{
 					this._BackGround_fade.renderer.material.color = new Color(1f, 1f, 1f, 1f - normal);
@@ -185,9 +168,9 @@ public Main_menu_start()
 				}
 				this._toMenu = false;
 				float normal = (Time.time - this.startTimeBack) / 1f;
-				this.rect[0].y = Mathf.SmoothStep(0f, (float)(0 - Screen.height), normal);
-				this.rect[1].y = Mathf.SmoothStep((float)Screen.height * 0.75f, (float)Screen.height * 1.5f, normal);
-				this.rect[2].x = Mathf.SmoothStep(0f, (float)(0 - Screen.width), normal);
+				this.rect[0].y = Mathf.SmoothStep(0f, -Screen.height, normal);
+				this.rect[1].y = Mathf.SmoothStep(Screen.height * 0.75f, Screen.height * 1.5f, normal);
+				this.rect[2].x = Mathf.SmoothStep(0f, -Screen.width, normal);
 				// While the slide-out runs, status is held at None, so the check below does not
 				// disable the window that was just enabled.
 				if (normal < 1f)
@@ -230,7 +213,6 @@ public Main_menu_start()
 		{
 			Options_menu._options.StartCoroutine(Options_menu._options.LoadHelpText(0f));
 		}
-		return;
 	}
 
 	private void OnGUI()
@@ -274,7 +256,7 @@ public Main_menu_start()
 			{
 				GUI.depth = 0;
 				GUI.color = new Color(1f, 1f, 1f, this.tFade);
-				GUI.DrawTexture(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), this.frozen);
+				GUI.DrawTexture(new Rect(0f, 0f, Screen.width, Screen.height), this.frozen);
 				GUI.color = Color.white;
 			}
 			if (this.message)
@@ -291,18 +273,18 @@ public Main_menu_start()
 		float interfaceRatio = Base.interfaceRatio;
 		float max_x = this.rect[0].xMax - this.rect[0].xMin;
 		GUIStyle top_panel = this._currentSkin.GetStyle("main_menu_top_panel");
-		float panel_h = (float)top_panel.normal.background.height * interfaceRatio;
-		float panel_w = (float)Screen.width;
+		float panel_h = top_panel.normal.background.height * interfaceRatio;
+		float panel_w = Screen.width;
 		GUI.Label(new Rect(0f, 0f, panel_w, panel_h), string.Empty, top_panel);
 		GUIStyle money = this._currentSkin.GetStyle("menu_money");
-		float mo_w = (float)money.normal.background.width * interfaceRatio;
-		float mo_h = (float)money.normal.background.height * interfaceRatio;
+		float mo_w = money.normal.background.width * interfaceRatio;
+		float mo_h = money.normal.background.height * interfaceRatio;
 		float mo_x = max_x - mo_w;
 		money.fontSize = (int)(85f * interfaceRatio);
 		GUI.Label(new Rect(mo_x, 0f, mo_w, mo_h), "$" + Base.profile.money.ToString("N0"), money);
 		GUIStyle button_info = this._currentSkin.GetStyle("button_info");
-		float bt_w = (float)button_info.normal.background.width * interfaceRatio;
-		float bt_h = (float)button_info.normal.background.height * interfaceRatio;
+		float bt_w = button_info.normal.background.width * interfaceRatio;
+		float bt_h = button_info.normal.background.height * interfaceRatio;
 		mo_x -= bt_w * 0.5f;
 		if (GUI.Button(new Rect(mo_x, 0f, bt_w, bt_h), string.Empty, button_info))
 		{
@@ -319,8 +301,8 @@ public Main_menu_start()
 			}
 		}
 		GUIStyle button_settings = this._currentSkin.GetStyle("button_settings");
-		float bts_w = (float)button_settings.normal.background.width * interfaceRatio;
-		float bts_h = (float)button_settings.normal.background.height * interfaceRatio;
+		float bts_w = button_settings.normal.background.width * interfaceRatio;
+		float bts_h = button_settings.normal.background.height * interfaceRatio;
 		mo_x -= bts_w;
 		if (GUI.Button(new Rect(mo_x, 0f, bts_w, bts_h), string.Empty, button_settings))
 		{
@@ -334,8 +316,8 @@ public Main_menu_start()
 		}
 		mo_x = 20f * interfaceRatio;
 		GUIStyle button_profile = this._currentSkin.GetStyle("button_profile");
-		float bp_w = (float)button_profile.normal.background.width * interfaceRatio;
-		float bp_h = (float)button_profile.normal.background.height * interfaceRatio;
+		float bp_w = button_profile.normal.background.width * interfaceRatio;
+		float bp_h = button_profile.normal.background.height * interfaceRatio;
 		// The profile does not open while the selected level name equals "empty".
 		if (GUI.Button(new Rect(mo_x, 0f, bp_w, bp_h), string.Empty, button_profile) && this._currentLevelToLoad != "empty")
 		{
@@ -347,8 +329,8 @@ public Main_menu_start()
 		}
 		mo_x += bp_w;
 		GUIStyle button_shop = this._currentSkin.GetStyle("button_shop");
-		float bs_w = (float)button_shop.normal.background.width * interfaceRatio;
-		float bs_h = (float)button_shop.normal.background.height * interfaceRatio;
+		float bs_w = button_shop.normal.background.width * interfaceRatio;
+		float bs_h = button_shop.normal.background.height * interfaceRatio;
 		if (GUI.Button(new Rect(mo_x, 0f, bs_w, bs_h), string.Empty, button_shop) && !this._Store_window)
 		{
 			this._Store_window = true;
@@ -359,8 +341,8 @@ public Main_menu_start()
 		}
 		mo_x += bs_w;
 		GUIStyle button_facebook = this._currentSkin.GetStyle("button_social");
-		float bf_w = (float)button_facebook.normal.background.width * interfaceRatio;
-		float bf_h = (float)button_facebook.normal.background.height * interfaceRatio;
+		float bf_w = button_facebook.normal.background.width * interfaceRatio;
+		float bf_h = button_facebook.normal.background.height * interfaceRatio;
 		// Leaderboard buttons are offered only to a player signed in to the platform's social
 		// service.
 		if (GUI.Button(new Rect(mo_x, 0f, bf_w, bf_h), string.Empty, button_facebook) && !this._Profile_window && Social.localUser.authenticated)
@@ -377,8 +359,8 @@ public Main_menu_start()
 		if (this.showSocial)
 		{
 			GUIStyle leader = this._currentSkin.GetStyle("icon_leaderboard");
-			float icon_w = (float)leader.normal.background.width * interfaceRatio;
-			float icon_h = (float)leader.normal.background.height * interfaceRatio;
+			float icon_w = leader.normal.background.width * interfaceRatio;
+			float icon_h = leader.normal.background.height * interfaceRatio;
 			float icon_x = mo_x + bf_w / 2f - icon_w;
 			float icon_y = 200f * interfaceRatio;
 			if (GUI.Button(new Rect(icon_x, icon_y, icon_w, icon_h), string.Empty, leader))
@@ -392,7 +374,6 @@ public Main_menu_start()
 				Social.ShowAchievementsUI();
 			}
 		}
-		return;
 	}
 
 	/// <summary>
@@ -403,14 +384,12 @@ public Main_menu_start()
 	{
 		this.showSocial = true;
 		base.CancelInvoke("CloseSocialBittons");
-		base.Invoke("CloseSocialBittons", (float)waitSec);
-		return;
+		base.Invoke("CloseSocialBittons", waitSec);
 	}
 
 	private void CloseSocialBittons()
 	{
 		this.showSocial = false;
-		return;
 	}
 
 	private void WindowBlock02(int windowID)
@@ -422,10 +401,10 @@ public Main_menu_start()
 		this._currentSkin.GetStyle("austria").fontSize = fontSize;
 		this._currentSkin.GetStyle("canada").fontSize = fontSize;
 		this._currentSkin.GetStyle("alyaska").fontSize = fontSize;
-		Rect locationRect = new Rect(0f, 0f, (float)tutorial.normal.background.width * interfaceRatio, (float)tutorial.normal.background.height * interfaceRatio);
+		Rect locationRect = new Rect(0f, 0f, tutorial.normal.background.width * interfaceRatio, tutorial.normal.background.height * interfaceRatio);
 		// Four location buttons share the width with five equal gaps; space is one gap plus one
 		// button width, the step from one button to the next.
-		float space = ((float)Screen.width - locationRect.width * 4f) / 5f + locationRect.width;
+		float space = (Screen.width - locationRect.width * 4f) / 5f + locationRect.width;
 		locationRect.x += space - locationRect.width;
 		// The pressed button grows by buttonsPref pixels on each side; the first press frame, at
 		// 0, selects the location and later frames only grow it, up to 15.
@@ -521,22 +500,22 @@ public Main_menu_start()
 	{
 		float interfaceRatio = Base.interfaceRatio;
 		GUIStyle tutorial = this._currentSkin.GetStyle("career_lable");
-		float labelH = (float)tutorial.normal.background.height * interfaceRatio;
-		float labelW = (float)tutorial.normal.background.width * interfaceRatio;
+		float labelH = tutorial.normal.background.height * interfaceRatio;
+		float labelW = tutorial.normal.background.width * interfaceRatio;
 		float max_w = labelW * 0.8f;
 		GUIStyle career_progress = this._currentSkin.GetStyle("career_progress");
 		// career is a percentage, so the filled bar is that share of 80% of the label width.
 		float career_progress_w = max_w * this.career / 100f;
-		float career_progress_h = (float)career_progress.normal.background.height * interfaceRatio;
+		float career_progress_h = career_progress.normal.background.height * interfaceRatio;
 		GUIStyle career_progress_end = this._currentSkin.GetStyle("career_progress_end");
-		float career_progress_end_w = (float)career_progress_end.normal.background.width * interfaceRatio;
-		float career_progress_end_h = (float)career_progress_end.normal.background.height * interfaceRatio;
+		float career_progress_end_w = career_progress_end.normal.background.width * interfaceRatio;
+		float career_progress_end_h = career_progress_end.normal.background.height * interfaceRatio;
 		GUIStyle career_full = this._currentSkin.GetStyle("career_full");
 		float career_full_w = max_w;
-		float career_full_h = (float)career_full.normal.background.height * interfaceRatio;
+		float career_full_h = career_full.normal.background.height * interfaceRatio;
 		GUIStyle career_full_end = this._currentSkin.GetStyle("career_full_end");
-		float career_full_end_w = (float)career_full_end.normal.background.width * interfaceRatio;
-		float career_full_end_h = (float)career_full_end.normal.background.height * interfaceRatio;
+		float career_full_end_w = career_full_end.normal.background.width * interfaceRatio;
+		float career_full_end_h = career_full_end.normal.background.height * interfaceRatio;
 		float posX = 550f * interfaceRatio;
 		GUI.Label(new Rect(posX, 0f, career_full_w, career_full_h), string.Empty, career_full);
 		GUI.Label(new Rect(posX + career_full_w, 0f, career_full_end_w, career_full_end_h), string.Empty, career_full_end);
@@ -546,7 +525,6 @@ public Main_menu_start()
 		GUI.Label(new Rect(0f, 0f, labelW, labelH), Base.texts[45], tutorial);
 		this._currentSkin.GetStyle("career_persent").fontSize = (int)(80f * interfaceRatio);
 		GUI.Label(new Rect(posX, 0f, career_full_w, career_full_h), this.career.ToString("N0") + "%", this._currentSkin.GetStyle("career_persent"));
-		return;
 	}
 
 	private void WindowFunction_Message(int windowID)
@@ -561,7 +539,6 @@ public Main_menu_start()
 			this.message = false;
 			this.tFade = 0f;
 		}
-		return;
 	}
 
 	public void messageBox(string header, string body)
@@ -597,7 +574,6 @@ public Main_menu_start()
 		this.PlayClick(2);
 		Options_menu._options.SaveParameters();
 		base.Invoke("Exit_Game", 1f);
-		return;
 	}
 
 	private void Exit_Game()
@@ -618,7 +594,6 @@ public Main_menu_start()
 			yield return new WaitForSeconds(0.01f);
 			i -= 0.1f;
 		}
-		yield break;
 	}
 
 	/// <summary>
@@ -640,7 +615,6 @@ public Main_menu_start()
 		GUI.backgroundColor = Color.black;
 		GUI.Label(rectan, string.Empty, this._currentSkin.GetStyle(Base.reloadInfo.questIcons[(int)Base.reloadInfo.quests[num]]));
 		GUI.backgroundColor = Color.white;
-		return;
 	}
 
 	/// <summary>
@@ -661,7 +635,7 @@ public Main_menu_start()
 	private void TouchLocations()
 	{
 		Touch[] touches = Input.touches;
-		for (int i = 0; i < (int)touches.Length; i++)
+		for (int i = 0; i < touches.Length; i++)
 		{
 			Touch touch = touches[i];
 			// Only touches right of the quest strip's left edge and below its top edge scroll it.
@@ -714,13 +688,11 @@ public Main_menu_start()
 		splash.levelToLoad = this._currentLevelToLoad;
 		splash.StartSplash();
 		this.PlayClick(2);
-		return;
 	}
 
 	private void InvCheckNextClip()
 	{
 		this.music.CheckNextClip();
-		return;
 	}
 
 	public void MenuOff()
@@ -773,7 +745,6 @@ public Main_menu_start()
 		{
 			this.status = st;
 		}
-		return;
 	}
 
 	private void SelectSnowParticle()
@@ -797,8 +768,7 @@ public Main_menu_start()
 
 	private void SnowParticleOff()
 	{
-		GameObject[] array = this.snowParticles;
-		foreach (GameObject part in array)
+		foreach (GameObject part in this.snowParticles)
 		{
 			if (part.activeSelf)
 			{
@@ -814,11 +784,11 @@ public Main_menu_start()
 	/// </summary>
 	public void CareerCalculate()
 	{
-		this.career = Base.Instance.boards.Where(board => board.isOpened).Aggregate(0f, (current, board) => current + 1f);
-		this.career += (float)Base.profile.jumpAbility * 10f;
-		this.career += (float)(Base.profile.tricks * 2);
-		this.career += (float)((Base.reloadInfo.maxQuest - 1) * 6);
-		this.career += (float)(Base.profile.totalMoney / 2702L);
+		this.career = Base.Instance.boards.Count(board => board.isOpened);
+		this.career += Base.profile.jumpAbility * 10f;
+		this.career += Base.profile.tricks * 2;
+		this.career += (Base.reloadInfo.maxQuest - 1) * 6;
+		this.career += Base.profile.totalMoney / 2702L;
 	}
 
 	private void CancelToolTip()
