@@ -15,10 +15,10 @@ public class Main_menu_start : MonoBehaviour
 
 	private IEnumerator Start()
 	{
-		GameObject mTemp = GameObject.FindWithTag("Music");
-		if (mTemp != null)
+		GameObject musicObject = GameObject.FindWithTag("Music");
+		if (musicObject != null)
 		{
-			this.music = mTemp.GetComponent<MusicController>();
+			this.music = musicObject.GetComponent<MusicController>();
 			// With a music object already present, the menu was reached from another scene, and
 			// after exactly five finished levels help opens on its own after two seconds.
 			if (Base.profile.totalLevelFinished == 5)
@@ -85,7 +85,7 @@ public class Main_menu_start : MonoBehaviour
 			{
 				// Progress of the one-second slide-in; it goes past 1 after the second, and
 				// SmoothStep clamps the positions at their end values.
-				float normal = (Time.time - this.startTime) / 1f;
+				float normal = (Time.time - this.startTime) / duration;
 				this.rect[0].y = Mathf.SmoothStep(-Screen.height, 0f, normal);
 				this.rect[1].y = Mathf.SmoothStep(Screen.height * 1.5f, Screen.height * 0.75f, normal);
 				this.rect[2].x = Mathf.SmoothStep(-Screen.width, 0f, normal);
@@ -167,7 +167,7 @@ public class Main_menu_start : MonoBehaviour
 					Options_menu._options.enabled = true;
 				}
 				this._toMenu = false;
-				float normal = (Time.time - this.startTimeBack) / 1f;
+				float normal = (Time.time - this.startTimeBack) / duration;
 				this.rect[0].y = Mathf.SmoothStep(0f, -Screen.height, normal);
 				this.rect[1].y = Mathf.SmoothStep(Screen.height * 0.75f, Screen.height * 1.5f, normal);
 				this.rect[2].x = Mathf.SmoothStep(0f, -Screen.width, normal);
@@ -221,16 +221,16 @@ public class Main_menu_start : MonoBehaviour
 		{
 			GUI.depth = 1;
 			GUI.skin = this._currentSkin;
-			GUI.Window(2, this.rect[0], new GUI.WindowFunction(this.WindowBlock01), string.Empty, this._currentSkin.GetStyle("none"));
-			GUI.Window(3, this.rect[1], new GUI.WindowFunction(this.WindowBlock02), string.Empty, this._currentSkin.GetStyle("none"));
-			GUI.Window(4, this.rect[2], new GUI.WindowFunction(this.WindowBlock03), string.Empty, this._currentSkin.GetStyle("none"));
+			GUI.Window(2, this.rect[0], new GUI.WindowFunction(this.WindowTopPanel), string.Empty, this._currentSkin.GetStyle("none"));
+			GUI.Window(3, this.rect[1], new GUI.WindowFunction(this.WindowLocations), string.Empty, this._currentSkin.GetStyle("none"));
+			GUI.Window(4, this.rect[2], new GUI.WindowFunction(this.WindowCareer), string.Empty, this._currentSkin.GetStyle("none"));
 			if (this.toolTip != null && Base.reloadInfo.maxQuest == 2 && this.toolTopIcon)
 			{
 				GUI.depth = 0;
-				Rect x = new Rect(this.firstQuestIsonX - this.rect[1].width * 0.05f, this.rect[1].y - this.rect[1].height * 0.5f, this.rect[1].width * 0.35f, this.rect[1].height * 0.6f);
-				GUI.DrawTexture(x, this.toolTip);
+				Rect tipRect = new Rect(this.firstQuestIsonX - this.rect[1].width * 0.05f, this.rect[1].y - this.rect[1].height * 0.5f, this.rect[1].width * 0.35f, this.rect[1].height * 0.6f);
+				GUI.DrawTexture(tipRect, this.toolTip);
 				this._currentSkin.GetStyle("toolTip").fontSize = (int)(55f * Base.interfaceRatio);
-				GUI.Label(x, Base.texts[107], this._currentSkin.GetStyle("toolTip"));
+				GUI.Label(tipRect, Base.texts[107], this._currentSkin.GetStyle("toolTip"));
 				// The tooltip hides itself four seconds after it first shows; the check keeps
 				// later frames from restarting the timer.
 				if (!base.IsInvoking("CancelToolTip"))
@@ -268,7 +268,7 @@ public class Main_menu_start : MonoBehaviour
 		}
 	}
 
-	private void WindowBlock01(int windowID)
+	private void WindowTopPanel(int windowID)
 	{
 		float interfaceRatio = Base.interfaceRatio;
 		float max_x = this.rect[0].xMax - this.rect[0].xMin;
@@ -340,12 +340,12 @@ public class Main_menu_start : MonoBehaviour
 			this.PlayClick(1);
 		}
 		mo_x += bs_w;
-		GUIStyle button_facebook = this._currentSkin.GetStyle("button_social");
-		float bf_w = button_facebook.normal.background.width * interfaceRatio;
-		float bf_h = button_facebook.normal.background.height * interfaceRatio;
+		GUIStyle button_social = this._currentSkin.GetStyle("button_social");
+		float social_w = button_social.normal.background.width * interfaceRatio;
+		float social_h = button_social.normal.background.height * interfaceRatio;
 		// Leaderboard buttons are offered only to a player signed in to the platform's social
 		// service.
-		if (GUI.Button(new Rect(mo_x, 0f, bf_w, bf_h), string.Empty, button_facebook) && !this._Profile_window && Social.localUser.authenticated)
+		if (GUI.Button(new Rect(mo_x, 0f, social_w, social_h), string.Empty, button_social) && !this._Profile_window && Social.localUser.authenticated)
 		{
 			if (this.showSocial)
 			{
@@ -361,7 +361,7 @@ public class Main_menu_start : MonoBehaviour
 			GUIStyle leader = this._currentSkin.GetStyle("icon_leaderboard");
 			float icon_w = leader.normal.background.width * interfaceRatio;
 			float icon_h = leader.normal.background.height * interfaceRatio;
-			float icon_x = mo_x + bf_w / 2f - icon_w;
+			float icon_x = mo_x + social_w / 2f - icon_w;
 			float icon_y = 200f * interfaceRatio;
 			if (GUI.Button(new Rect(icon_x, icon_y, icon_w, icon_h), string.Empty, leader))
 			{
@@ -392,7 +392,7 @@ public class Main_menu_start : MonoBehaviour
 		this.showSocial = false;
 	}
 
-	private void WindowBlock02(int windowID)
+	private void WindowLocations(int windowID)
 	{
 		float interfaceRatio = Base.interfaceRatio;
 		GUIStyle tutorial = this._currentSkin.GetStyle("tutorial");
@@ -408,8 +408,8 @@ public class Main_menu_start : MonoBehaviour
 		locationRect.x += space - locationRect.width;
 		// The pressed button grows by buttonsPref pixels on each side; the first press frame, at
 		// 0, selects the location and later frames only grow it, up to 15.
-		Rect temp = new Rect(locationRect.x - this.buttonsPref[0], locationRect.y - this.buttonsPref[0], locationRect.width + this.buttonsPref[0] * 2f, locationRect.height + this.buttonsPref[0] * 2f);
-		if (GUI.RepeatButton(temp, Base.texts[46], tutorial))
+		Rect pressedRect = new Rect(locationRect.x - this.buttonsPref[0], locationRect.y - this.buttonsPref[0], locationRect.width + this.buttonsPref[0] * 2f, locationRect.height + this.buttonsPref[0] * 2f);
+		if (GUI.RepeatButton(pressedRect, Base.texts[46], tutorial))
 		{
 			if (this.buttonsPref[0] == 0f)
 			{
@@ -436,8 +436,8 @@ public class Main_menu_start : MonoBehaviour
 		}
 		else
 		{
-			temp = new Rect(locationRect.x - this.buttonsPref[1], locationRect.y - this.buttonsPref[1], locationRect.width + this.buttonsPref[1] * 2f, locationRect.height + this.buttonsPref[1] * 2f);
-			if (GUI.RepeatButton(temp, Base.texts[47], this._currentSkin.GetStyle("alyaska")))
+			pressedRect = new Rect(locationRect.x - this.buttonsPref[1], locationRect.y - this.buttonsPref[1], locationRect.width + this.buttonsPref[1] * 2f, locationRect.height + this.buttonsPref[1] * 2f);
+			if (GUI.RepeatButton(pressedRect, Base.texts[47], this._currentSkin.GetStyle("alyaska")))
 			{
 				if (this.buttonsPref[1] == 0f)
 				{
@@ -458,8 +458,8 @@ public class Main_menu_start : MonoBehaviour
 		}
 		else
 		{
-			temp = new Rect(locationRect.x - this.buttonsPref[2], locationRect.y - this.buttonsPref[2], locationRect.width + this.buttonsPref[2] * 2f, locationRect.height + this.buttonsPref[2] * 2f);
-			if (GUI.RepeatButton(temp, Base.texts[48], this._currentSkin.GetStyle("austria")))
+			pressedRect = new Rect(locationRect.x - this.buttonsPref[2], locationRect.y - this.buttonsPref[2], locationRect.width + this.buttonsPref[2] * 2f, locationRect.height + this.buttonsPref[2] * 2f);
+			if (GUI.RepeatButton(pressedRect, Base.texts[48], this._currentSkin.GetStyle("austria")))
 			{
 				if (this.buttonsPref[2] == 0f)
 				{
@@ -480,8 +480,8 @@ public class Main_menu_start : MonoBehaviour
 		}
 		else
 		{
-			temp = new Rect(locationRect.x - this.buttonsPref[3], locationRect.y - this.buttonsPref[3], locationRect.width + this.buttonsPref[3] * 2f, locationRect.height + this.buttonsPref[3] * 2f);
-			if (GUI.RepeatButton(temp, Base.texts[49], this._currentSkin.GetStyle("canada")))
+			pressedRect = new Rect(locationRect.x - this.buttonsPref[3], locationRect.y - this.buttonsPref[3], locationRect.width + this.buttonsPref[3] * 2f, locationRect.height + this.buttonsPref[3] * 2f);
+			if (GUI.RepeatButton(pressedRect, Base.texts[49], this._currentSkin.GetStyle("canada")))
 			{
 				if (this.buttonsPref[3] == 0f)
 				{
@@ -496,12 +496,12 @@ public class Main_menu_start : MonoBehaviour
 		this.DrawQuestIcon(3, quest_icone);
 	}
 
-	private void WindowBlock03(int windowID)
+	private void WindowCareer(int windowID)
 	{
 		float interfaceRatio = Base.interfaceRatio;
-		GUIStyle tutorial = this._currentSkin.GetStyle("career_lable");
-		float labelH = tutorial.normal.background.height * interfaceRatio;
-		float labelW = tutorial.normal.background.width * interfaceRatio;
+		GUIStyle career_lable = this._currentSkin.GetStyle("career_lable");
+		float labelH = career_lable.normal.background.height * interfaceRatio;
+		float labelW = career_lable.normal.background.width * interfaceRatio;
 		float max_w = labelW * 0.8f;
 		GUIStyle career_progress = this._currentSkin.GetStyle("career_progress");
 		// career is a percentage, so the filled bar is that share of 80% of the label width.
@@ -519,10 +519,10 @@ public class Main_menu_start : MonoBehaviour
 		float posX = 550f * interfaceRatio;
 		GUI.Label(new Rect(posX, 0f, career_full_w, career_full_h), string.Empty, career_full);
 		GUI.Label(new Rect(posX + career_full_w, 0f, career_full_end_w, career_full_end_h), string.Empty, career_full_end);
-		tutorial.fontSize = (int)(100f * interfaceRatio);
+		career_lable.fontSize = (int)(100f * interfaceRatio);
 		GUI.Label(new Rect(posX, 0f, career_progress_w, career_progress_h), string.Empty, career_progress);
 		GUI.Label(new Rect(posX + career_progress_w, 0f, career_progress_end_w, career_progress_end_h), string.Empty, career_progress_end);
-		GUI.Label(new Rect(0f, 0f, labelW, labelH), Base.texts[45], tutorial);
+		GUI.Label(new Rect(0f, 0f, labelW, labelH), Base.texts[45], career_lable);
 		this._currentSkin.GetStyle("career_persent").fontSize = (int)(80f * interfaceRatio);
 		GUI.Label(new Rect(posX, 0f, career_full_w, career_full_h), this.career.ToString("N0") + "%", this._currentSkin.GetStyle("career_persent"));
 	}
@@ -561,15 +561,15 @@ public class Main_menu_start : MonoBehaviour
 		}
 		exitGame = true;
 		SnowParticleOff();
-		GameObject forCancel = Profile._profile.menuCharInstall.curModel;
+		GameObject model = Profile._profile.menuCharInstall.curModel;
 		// The character's animation may sit on the model itself or on its parent.
-		if (forCancel.animation != null)
+		if (model.animation != null)
 		{
 			Profile._profile.menuCharInstall.curModel.animation.enabled = false;
 		}
 		else
 		{
-			forCancel.transform.parent.animation.enabled = false;
+			model.transform.parent.animation.enabled = false;
 		}
 		this.PlayClick(2);
 		Options_menu._options.SaveParameters();
@@ -623,13 +623,13 @@ public class Main_menu_start : MonoBehaviour
 	/// </summary>
 	private void ChangeQuest(int num)
 	{
-		int num2 = (int)Base.reloadInfo.quests[num];
-		num2++;
-		if (num2 > Base.reloadInfo.maxQuest)
+		int quest = (int)Base.reloadInfo.quests[num];
+		quest++;
+		if (quest > Base.reloadInfo.maxQuest)
 		{
-			num2 = 1;
+			quest = 1;
 		}
-		Base.reloadInfo.quests[num] = (Loder.Quests)num2;
+		Base.reloadInfo.quests[num] = (Loder.Quests)quest;
 	}
 
 	private void TouchLocations()
