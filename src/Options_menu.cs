@@ -169,10 +169,10 @@ public class Options_menu : MonoBehaviour {
         _Window_bloc_options = GUI.Window(5, _Window_bloc_options, WindowOptions, string.Empty);
         _Window_bloc_help = GUI.Window(12, _Window_bloc_help, WindowHelp, string.Empty, _curentSkin.GetStyle("General_window"));
 
-        GUI.Window(25, _Window_TopPanel, WindowBlock01,string.Empty, _curentSkin.GetStyle("main_menu_top_panel"));
+        GUI.Window(25, _Window_TopPanel, WindowTopPanel,string.Empty, _curentSkin.GetStyle("main_menu_top_panel"));
 	}
 
-    void WindowBlock01(int windowID)
+    void WindowTopPanel(int windowID)
     {
         GUI.Label(_topPanel, "$" + Base.profile.money.ToString("N0"), _curentSkin.GetStyle("menu_money"));
         // This changes the shared skin style, so every later use of "board_name" gets this size.

@@ -19,8 +19,8 @@ public class Profile : MonoBehaviour {
 	Base baseData;
 	Rect _topPanel;
 	Rect _name;
-	float ratio1;
-	float ratio2;
+	float headingInset;
+	float iconSize;
 	public static Profile _profile; 
 	private Vector2 _wTopPanel;
 
@@ -75,9 +75,9 @@ public class Profile : MonoBehaviour {
 
 		// Left inset of the skin and quest headings: 10% of the window width at heights up to 480,
 		// falling to 5% at 600 and above.
-		ratio1=Mathf.Lerp(0.1f, 0.05f, Mathf.InverseLerp(480, 600f, Screen.height));
+		headingInset=Mathf.Lerp(0.1f, 0.05f, Mathf.InverseLerp(480, 600f, Screen.height));
 		// Icon size as a share of window width: 7% at heights up to 400, rising to 8% at 800.
-		ratio2=Mathf.Lerp(0.07f, 0.08f, Mathf.InverseLerp(400, 800f, Screen.height));
+		iconSize=Mathf.Lerp(0.07f, 0.08f, Mathf.InverseLerp(400, 800f, Screen.height));
 	}
 
 
@@ -119,25 +119,25 @@ public class Profile : MonoBehaviour {
 			if(t<duration){Main_menu_start._mainMenu.SetStatus(Main_menu_start.Status.None);}else{_backToMenu=false;}						
 			
 		}
-		// indx is set to 0 when a purchase fails and eases back toward 1 by 1% of the gap per
-		// frame, snapping to 1 above 0.97. The rate depends on frame rate, not time.
-		if (indx<1.0f) {
-			indx=Mathf.Lerp(indx,1f, 0.01f);
-			if(indx>0.97f){indx=1;}				
+		// refusalFade is set to 0 when a purchase fails and eases back toward 1 by 1% of the gap
+		// per frame, snapping to 1 above 0.97. The rate depends on frame rate, not time.
+		if (refusalFade<1.0f) {
+			refusalFade=Mathf.Lerp(refusalFade,1f, 0.01f);
+			if(refusalFade>0.97f){refusalFade=1;}				
 		}
 		
 	}
-		float indx=1;	
+		float refusalFade=1;	
 
 	void OnGUI () {
 	
 		GUI.skin = _currentSkin;
 			
-		GUI.Window(25,_Window_TopPanel,WindowBlock01, string.Empty,_currentSkin.GetStyle ("main_menu_top_panel"));	
+		GUI.Window(25,_Window_TopPanel,WindowTopPanel, string.Empty,_currentSkin.GetStyle ("main_menu_top_panel"));	
 		GUI.Window(10,_Window_Profile,WindowProfile,string.Empty);
 		
 	}
-	void WindowBlock01(int windowID){
+	void WindowTopPanel(int windowID){
 
 		GUI.Label (_topPanel, "$" + Base.profile.money.ToString ("N0"), _currentSkin.GetStyle("menu_money"));
 		
@@ -179,8 +179,8 @@ public class Profile : MonoBehaviour {
 		float jumpWidth=xWindow*0.45f* Mathf.Clamp(Base.profile.jumpAbility , 0.015f,1);
 		GUI.Box(new Rect(xWindow*0.3f,yWindow*0.17f,jumpWidth,yWindow*0.25f),string.Empty ,_currentSkin.GetStyle("Bar_Fill"));
 		if (Base.profile.jumpAbility < 1&&GUI.Button(new Rect(xWindow*0.75f,yWindow*0.25f,yWindow*0.1f,yWindow*0.10f),string.Empty,_currentSkin.GetStyle("Button_Plus"))) {
-			// Purchase goes through only when the price does not exceed money; otherwise indx
-			// restarts its fade and the second click sound plays.
+			// Purchase goes through only when the price does not exceed money; otherwise
+			// refusalFade restarts its fade and the second click sound plays.
 			if(Base.profile.priceAddJump<=Base.profile.money)
 			{				
 				Base.profile.jumpAbility+=0.1f;
@@ -188,7 +188,7 @@ public class Profile : MonoBehaviour {
 				baseData.AddPriceJump();	
 				Main_menu_start._mainMenu.PlayClick(1);				
 			}else{
-				indx=0;
+				refusalFade=0;
 				Main_menu_start._mainMenu.PlayClick(2);
 
 			}
@@ -210,7 +210,7 @@ public class Profile : MonoBehaviour {
 				baseData.AddPriceTricks();	
 				Main_menu_start._mainMenu.PlayClick(1);
 			}else{
-				indx=0;
+				refusalFade=0;
 				Main_menu_start._mainMenu.PlayClick(2);
 			}
 		}
@@ -218,45 +218,45 @@ public class Profile : MonoBehaviour {
 		
 		
 		GUI.backgroundColor=Color.white;	
-		GUI.Label(new Rect(xWindow*ratio1 , 				yWindow*0.61f ,  		xWindow*0.2f,yWindow*0.10f),		Base.texts[12],	_currentSkin.GetStyle("Profile PropetyName"));	
+		GUI.Label(new Rect(xWindow*headingInset , 				yWindow*0.61f ,  		xWindow*0.2f,yWindow*0.10f),		Base.texts[12],	_currentSkin.GetStyle("Profile PropetyName"));	
 		// The selected skin button is drawn opaque and the rest at 40% alpha; backgroundColor
 		// stays set for every control drawn after it.
 		GUI.backgroundColor = Base.profile.currentSkin==0 ? new Color( 1,1,1, 1  ) : new Color( 1,1,1, 0.4f  );
-		if(GUI.Button(new Rect(xWindow*0.3f,yWindow*0.57f ,xWindow*ratio2,xWindow*ratio2),string.Empty,_currentSkin.GetStyle("Male"))){			
+		if(GUI.Button(new Rect(xWindow*0.3f,yWindow*0.57f ,xWindow*iconSize,xWindow*iconSize),string.Empty,_currentSkin.GetStyle("Male"))){			
 			Base.profile.currentSkin=0;
 			menuCharInstall.SetCurrentSkin_IntoMenu(0);
 		}
 		GUI.backgroundColor = Base.profile.currentSkin==1 ? new Color( 1,1,1, 1  ) :  new Color( 1,1,1, 0.4f  );	
-		if(GUI.Button(new Rect(xWindow*0.4f,yWindow*0.57f ,xWindow*ratio2,xWindow*ratio2),string.Empty,_currentSkin.GetStyle("Famale"))){
+		if(GUI.Button(new Rect(xWindow*0.4f,yWindow*0.57f ,xWindow*iconSize,xWindow*iconSize),string.Empty,_currentSkin.GetStyle("Famale"))){
 			Base.profile.currentSkin=1;
 			menuCharInstall.SetCurrentSkin_IntoMenu(1);
 		}
 		GUI.backgroundColor = Base.profile.currentSkin==2  ? new Color( 1,1,1, 1  ) : new Color( 1,1,1, 0.4f  );
-		if(GUI.Button(new Rect(xWindow*0.5f,yWindow*0.57f ,xWindow*ratio2,xWindow*ratio2),string.Empty,_currentSkin.GetStyle("Male"))){
+		if(GUI.Button(new Rect(xWindow*0.5f,yWindow*0.57f ,xWindow*iconSize,xWindow*iconSize),string.Empty,_currentSkin.GetStyle("Male"))){
 			Base.profile.currentSkin=2;
 			menuCharInstall.SetCurrentSkin_IntoMenu(2);
 		}
 		GUI.backgroundColor = Base.profile.currentSkin==3 ? new Color( 1,1,1, 1  ) : new Color( 1,1,1, 0.4f  );
-		if(GUI.Button(new Rect(xWindow*0.6f,yWindow*0.57f ,xWindow*ratio2,xWindow*ratio2),string.Empty,_currentSkin.GetStyle("santa_icon"))){
+		if(GUI.Button(new Rect(xWindow*0.6f,yWindow*0.57f ,xWindow*iconSize,xWindow*iconSize),string.Empty,_currentSkin.GetStyle("santa_icon"))){
 			Base.profile.currentSkin=3;
 			menuCharInstall.SetCurrentSkin_IntoMenu(3);
 		}
 		
-		GUI.Label(new Rect(xWindow*ratio1 , 				yWindow*0.79f ,  		xWindow*0.2f,yWindow*0.10f),		Base.texts[93],	_currentSkin.GetStyle("Profile PropetyName"));
+		GUI.Label(new Rect(xWindow*headingInset , 				yWindow*0.79f ,  		xWindow*0.2f,yWindow*0.10f),		Base.texts[93],	_currentSkin.GetStyle("Profile PropetyName"));
 		GUI.backgroundColor=Color.white;
 		// The first quest icon is always drawn at full colour; icon n is dimmed while maxQuest is
 		// below n.
-		GUI.Label(new Rect(xWindow*0.3f,yWindow*0.75f,xWindow*ratio2,xWindow*ratio2),string.Empty,_currentSkin.GetStyle(Base.reloadInfo.questIcons[1]));
+		GUI.Label(new Rect(xWindow*0.3f,yWindow*0.75f,xWindow*iconSize,xWindow*iconSize),string.Empty,_currentSkin.GetStyle(Base.reloadInfo.questIcons[1]));
 		GUI.backgroundColor = Base.reloadInfo.maxQuest<2 ? new Color( 1,1,1, 0.4f  ) : Color.white;
-		GUI.Label(new Rect(xWindow*0.4f,yWindow*0.75f,xWindow*ratio2,xWindow*ratio2),string.Empty,_currentSkin.GetStyle(Base.reloadInfo.questIcons[2]));
+		GUI.Label(new Rect(xWindow*0.4f,yWindow*0.75f,xWindow*iconSize,xWindow*iconSize),string.Empty,_currentSkin.GetStyle(Base.reloadInfo.questIcons[2]));
 		GUI.backgroundColor = Base.reloadInfo.maxQuest<3 ? new Color( 1,1,1, 0.4f  ) : Color.white;
-		GUI.Label(new Rect(xWindow*0.5f,yWindow*0.75f,xWindow*ratio2,xWindow*ratio2),string.Empty,_currentSkin.GetStyle(Base.reloadInfo.questIcons[3]));
+		GUI.Label(new Rect(xWindow*0.5f,yWindow*0.75f,xWindow*iconSize,xWindow*iconSize),string.Empty,_currentSkin.GetStyle(Base.reloadInfo.questIcons[3]));
 		GUI.backgroundColor = Base.reloadInfo.maxQuest<4 ? new Color( 1,1,1, 0.4f  ) : Color.white;
-		GUI.Label(new Rect(xWindow*0.6f,yWindow*0.75f,xWindow*ratio2,xWindow*ratio2),string.Empty,_currentSkin.GetStyle(Base.reloadInfo.questIcons[4]));
+		GUI.Label(new Rect(xWindow*0.6f,yWindow*0.75f,xWindow*iconSize,xWindow*iconSize),string.Empty,_currentSkin.GetStyle(Base.reloadInfo.questIcons[4]));
 		GUI.backgroundColor = Base.reloadInfo.maxQuest<5 ? new Color( 1,1,1, 0.4f  ) : Color.white;
-		GUI.Label(new Rect(xWindow*0.7f,yWindow*0.75f,xWindow*ratio2,xWindow*ratio2),string.Empty,_currentSkin.GetStyle(Base.reloadInfo.questIcons[5]));
+		GUI.Label(new Rect(xWindow*0.7f,yWindow*0.75f,xWindow*iconSize,xWindow*iconSize),string.Empty,_currentSkin.GetStyle(Base.reloadInfo.questIcons[5]));
 		GUI.backgroundColor = Base.reloadInfo.maxQuest<6 ? new Color( 1,1,1, 0.4f  ) : Color.white;
-		GUI.Label(new Rect(xWindow*0.8f,yWindow*0.75f,xWindow*ratio2,xWindow*ratio2),string.Empty,_currentSkin.GetStyle(Base.reloadInfo.questIcons[6]));		
+		GUI.Label(new Rect(xWindow*0.8f,yWindow*0.75f,xWindow*iconSize,xWindow*iconSize),string.Empty,_currentSkin.GetStyle(Base.reloadInfo.questIcons[6]));		
 
 	}
 

@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class Store : MonoBehaviour {
      
-	private float indx=1;
+	private float refusalFade=1;
 	private GUISkin _currentSkin;
 	private readonly Rect[] rect = new Rect[13];
 	private const float duration=1;
@@ -184,11 +184,11 @@ public class Store : MonoBehaviour {
 		//---
 		
 		
-		if(indx<1 ){
-		// indx eases back to 1 after a refused purchase or repair sets it to 0, and it snaps to 1
-		// once above 0.97.
-		indx=Mathf.Lerp(indx,1,0.01f);
-		if(indx >0.97f)indx=1;
+		if(refusalFade<1 ){
+		// refusalFade eases back to 1 after a refused purchase or repair sets it to 0, and it snaps
+		// to 1 once above 0.97.
+		refusalFade=Mathf.Lerp(refusalFade,1,0.01f);
+		if(refusalFade >0.97f)refusalFade=1;
 		
 		}
 		//----
@@ -197,13 +197,13 @@ public class Store : MonoBehaviour {
 	
 	void OnGUI(){
 		GUI.skin=_currentSkin;
-		GUI.Window(6,rect[0],WindowBlock01,string.Empty,_currentSkin.GetStyle("main_menu_top_panel"));
+		GUI.Window(6,rect[0],WindowTopPanel,string.Empty,_currentSkin.GetStyle("main_menu_top_panel"));
 		GUI.Window(7,rect[2],WindowBUYInfo,string.Empty,_currentSkin.GetStyle("Unvisible")); //BUY INFO
 		GUI.Window(8,rect[1],WindowBar,string.Empty,_currentSkin.GetStyle("Unvisible")); // SOFT & RESP
 	}
 	
 	
-	void WindowBlock01(int windowID){
+	void WindowTopPanel(int windowID){
 		GUI.Label(rect[3],"$"+Base.profile.money.ToString("N0"),_currentSkin.GetStyle("menu_money"));
 		GUI.skin.GetStyle("board_name").fontSize=fontSize;
 		_currentSkin.GetStyle("board_name_active").fontSize=fontSize;
@@ -243,7 +243,7 @@ public class Store : MonoBehaviour {
 			if(Base.profile.money<selectedBoard.price){
 				GUI.backgroundColor=new Color(1,1,1,0.3f);
 				g_button.normal.textColor=new Color(0,0,0,0.3f);
-				if(GUI.Button(rect[11],lock_tex,g_button))	{indx=0;Main_menu_start._mainMenu.PlayClick(2);}
+				if(GUI.Button(rect[11],lock_tex,g_button))	{refusalFade=0;Main_menu_start._mainMenu.PlayClick(2);}
 			}else{
 				if(GUI.Button(rect[11],Base.texts[37],g_button)){
 					Main_menu_start._mainMenu.PlayClick(1);
@@ -285,7 +285,7 @@ public class Store : MonoBehaviour {
 			int totalPrice=1000-selectedBoard.HP;
 			// Repair is refused if the price is more than the player's money, and nothing changes.
 			if(totalPrice>Base.profile.money){
-				indx=0;
+				refusalFade=0;
 				Main_menu_start._mainMenu.PlayClick(2);
 			}else{
 				selectedBoard.HP=1000;
@@ -319,9 +319,9 @@ public class Store : MonoBehaviour {
 		GUI.skin.GetStyle("soft_resp_text").alignment=TextAnchor.MiddleRight;
 		GUI.Label(new Rect(wW*0.8f,0,wW*0.18f,wH),"RESPONSIVE",_currentSkin.GetStyle("soft_resp_text"));
 		
-		GUIStyle style_1=_currentSkin.GetStyle("bar_button");
-		float b_w=style_1.normal.background.width*ratio;
-		float b_h=style_1.normal.background.height*ratio;
+		GUIStyle bar=_currentSkin.GetStyle("bar_button");
+		float b_w=bar.normal.background.width*ratio;
+		float b_h=bar.normal.background.height*ratio;
 		
 		float b_x=(Screen.width-b_w)/2f;
 
@@ -331,7 +331,7 @@ public class Store : MonoBehaviour {
 		// The slider moves 65 scaled pixels for each feelRating step, starting at a 32 pixel
 		// inset, so rating 1 sits at the inset.
 		float s_x2=b_x+32*ratio+(selectedBoard.feelRating-1)*65*ratio;
-		GUI.Label(new Rect(b_x,0,b_w,b_h),string.Empty,style_1);
+		GUI.Label(new Rect(b_x,0,b_w,b_h),string.Empty,bar);
 		GUI.Label(new Rect(s_x2,0,s_w,s_h),string.Empty,slider);
 		
 	}
