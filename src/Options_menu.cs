@@ -54,7 +54,7 @@ public class Options_menu : MonoBehaviour {
         _wVideo, _hVideo,
         _wController, _hController,
         _wSound, _hSound,
-        _ratio2, _ratio3, _ratio4, _ratio5, _ratio6, _ratio7, _ratio8, _ratio9,
+        _iconsY, _toggleSize, _textOffset, _soundLabelDivisor, _rowShift, _soundLabelIndent, _helpTop, _helpViewHeight,
         deltaTouch;
 
     float _w_help, _h_help;
@@ -92,7 +92,7 @@ public class Options_menu : MonoBehaviour {
             // Screen.width 1000 it slides x from 1050 to 50.
             float lerp = ((Time.time - startTime) / duration);
             _Window_bloc_options.x = Mathf.SmoothStep(Screen.width * 0.05f + Screen.width, Screen.width * 0.05f, lerp);
-            _Window_TopPanel.y = Mathf.SmoothStep(0 - (float)Screen.height, 0f, lerp);
+            _Window_TopPanel.y = Mathf.SmoothStep(0 - Screen.height, 0f, lerp);
 
             // Once the slide-in finishes, the menu status switches so Escape and the back button
             // act on this window.
@@ -115,7 +115,7 @@ public class Options_menu : MonoBehaviour {
 		{
             float lerp = ((Time.time - startTime) / duration);
             _Window_bloc_help.x = Mathf.SmoothStep(Screen.width * 0.05f + Screen.width, Screen.width * 0.05f, lerp);
-            _Window_TopPanel.y = Mathf.SmoothStep(0 - (float)Screen.height, 0f, lerp);
+            _Window_TopPanel.y = Mathf.SmoothStep(0 - Screen.height, 0f, lerp);
             
             if(lerp > 1f)
             {
@@ -135,7 +135,7 @@ public class Options_menu : MonoBehaviour {
             
             float lerp = ((Time.time - startTime) / duration);
             _Window_bloc_options.x = Mathf.SmoothStep(Screen.width * 0.05f, Screen.width * 0.05f + Screen.width, lerp);
-            _Window_TopPanel.y = Mathf.SmoothStep(0f, 0 - (float)Screen.height, lerp);
+            _Window_TopPanel.y = Mathf.SmoothStep(0f, 0 - Screen.height, lerp);
             
             // Status stays None for the whole slide-out, so the Escape checks in Update cannot
             // fire again before the window has left.
@@ -152,7 +152,7 @@ public class Options_menu : MonoBehaviour {
             
             float lerp = ((Time.time - startTime) / duration);
             _Window_bloc_help.x = Mathf.SmoothStep(Screen.width * 0.05f, Screen.width * 0.05f + Screen.width, lerp);
-            _Window_TopPanel.y = Mathf.SmoothStep(0f, 0 - (float)Screen.height, lerp);
+            _Window_TopPanel.y = Mathf.SmoothStep(0f, 0 - Screen.height, lerp);
             
             if (lerp < 1f)
                 Main_menu_start._mainMenu.SetStatus(Main_menu_start.Status.None);
@@ -198,7 +198,7 @@ public class Options_menu : MonoBehaviour {
     {
         // ПАНЕЛЬ ВЫБОРА ОПЦИЙ
         GUI.color = _Video ? Color.white : new Color(1f, 1f, 1f, 0.4f);
-        if (GUI.Button(new Rect(_w * 0.13f, _h * (_ratio2), _w * 0.13f, _w * 0.13f), _VideoIcon, _curentSkin.GetStyle("Unvisible")))
+        if (GUI.Button(new Rect(_w * 0.13f, _h * (_iconsY), _w * 0.13f, _w * 0.13f), _VideoIcon, _curentSkin.GetStyle("Unvisible")))
         {
             // Exactly one category is highlighted at a time; its icon is drawn opaque, the others
             // at 0.4 alpha.
@@ -208,7 +208,7 @@ public class Options_menu : MonoBehaviour {
             Main_menu_start._mainMenu.PlayClick(1);
         }
         GUI.color = _Controller ? Color.white : new Color(1f, 1f, 1f, 0.4f);
-        if (GUI.Button(new Rect(_w * 0.33f, _h * (_ratio2), _w * 0.13f, _w * 0.13f), _ControllerIcon, _curentSkin.GetStyle("Unvisible")))
+        if (GUI.Button(new Rect(_w * 0.33f, _h * (_iconsY), _w * 0.13f, _w * 0.13f), _ControllerIcon, _curentSkin.GetStyle("Unvisible")))
         {
             _Audio = _Lang = _Video = false; _Controller = true;
             startTimeScroll = Time.time;
@@ -218,7 +218,7 @@ public class Options_menu : MonoBehaviour {
             Main_menu_start._mainMenu.PlayClick(1);
         }
         GUI.color = _Lang ? Color.white : new Color(1f, 1f, 1f, 0.4f);
-        if (GUI.Button(new Rect(_w * 0.53f, _h * (_ratio2), _w * 0.13f, _w * 0.13f), _LangIcon, _curentSkin.GetStyle("Unvisible")))
+        if (GUI.Button(new Rect(_w * 0.53f, _h * (_iconsY), _w * 0.13f, _w * 0.13f), _LangIcon, _curentSkin.GetStyle("Unvisible")))
         {
             _Audio = _Controller = _Video = false; _Lang = true;
             startTimeScroll = Time.time;
@@ -226,7 +226,7 @@ public class Options_menu : MonoBehaviour {
             Main_menu_start._mainMenu.PlayClick(1);
         }
         GUI.color = _Audio ? Color.white : new Color(1f, 1f, 1f, 0.4f);
-        if (GUI.Button(new Rect(_w * 0.73f, _h * _ratio2, _w * 0.13f, _w * 0.13f), _SoundIcon, _curentSkin.GetStyle("Unvisible")))
+        if (GUI.Button(new Rect(_w * 0.73f, _h * _iconsY, _w * 0.13f, _w * 0.13f), _SoundIcon, _curentSkin.GetStyle("Unvisible")))
         {
             _Controller = _Video = _Lang = false; _Audio = true;
             startTimeScroll = Time.time;
@@ -245,15 +245,15 @@ public class Options_menu : MonoBehaviour {
         // This also sets the shared "TextOptons" style size, which the other pages reuse.
         GUI.skin.GetStyle("TextOptons").fontSize =  fontSize;
 
-        _easyHUD = GUI.Toggle(new Rect(0f, _hVideo * 0.05f + (_ratio6), _hVideo * (_ratio3), _hVideo * (_ratio3)), _easyHUD, string.Empty);
-        GUI.Label(new Rect(_wVideo * 0.15f, _hVideo * (_ratio4) + (_ratio6), _wVideo, _hVideo * 0.2f), Base.texts[0], _curentSkin.GetStyle("TextOptons"));
+        _easyHUD = GUI.Toggle(new Rect(0f, _hVideo * 0.05f + (_rowShift), _hVideo * (_toggleSize), _hVideo * (_toggleSize)), _easyHUD, string.Empty);
+        GUI.Label(new Rect(_wVideo * 0.15f, _hVideo * (_textOffset) + (_rowShift), _wVideo, _hVideo * 0.2f), Base.texts[0], _curentSkin.GetStyle("TextOptons"));
         
-        _postEffects = GUI.Toggle(new Rect(0f, _hVideo * 0.3f + (_ratio6), _hVideo * (_ratio3), _hVideo * (_ratio3)), _postEffects, string.Empty);
-        GUI.Label(new Rect(_wVideo * 0.15f, _hVideo * (_ratio4 + 0.25f) + (_ratio6), _wVideo, _hVideo * 0.2f), Base.texts[1], _curentSkin.GetStyle("TextOptons"));
+        _postEffects = GUI.Toggle(new Rect(0f, _hVideo * 0.3f + (_rowShift), _hVideo * (_toggleSize), _hVideo * (_toggleSize)), _postEffects, string.Empty);
+        GUI.Label(new Rect(_wVideo * 0.15f, _hVideo * (_textOffset + 0.25f) + (_rowShift), _wVideo, _hVideo * 0.2f), Base.texts[1], _curentSkin.GetStyle("TextOptons"));
 
         // The cast truncates, so the slider snaps to whole levels 0..3.
-        _quality = (int)GUI.HorizontalSlider(new Rect(_wVideo * 0.4f, _hVideo * (_ratio4 + 0.55f) + (_ratio6), _wVideo * 0.5f, _hVideo * 0.1f), _quality, 0f, 3f);
-        GUI.Label(new Rect(_wVideo * 0.01f, _hVideo * (_ratio4 + 0.5f) + (_ratio6), _wVideo, _hVideo * 0.2f), Base.texts[2], _curentSkin.GetStyle("TextOptons"));
+        _quality = (int)GUI.HorizontalSlider(new Rect(_wVideo * 0.4f, _hVideo * (_textOffset + 0.55f) + (_rowShift), _wVideo * 0.5f, _hVideo * 0.1f), _quality, 0f, 3f);
+        GUI.Label(new Rect(_wVideo * 0.01f, _hVideo * (_textOffset + 0.5f) + (_rowShift), _wVideo, _hVideo * 0.2f), Base.texts[2], _curentSkin.GetStyle("TextOptons"));
         GUI.EndGroup();
         #endregion
 
@@ -283,8 +283,8 @@ public class Options_menu : MonoBehaviour {
 
         GUI.color = Color.white;
         // Sensitivity is kept within 0.1..1.5. The stored default is 1.
-        _sensibility = GUI.HorizontalSlider(new Rect(_wController * 0.45f, _hController * 0.65f + (_ratio6), _wController * 0.5f, _hController * 0.1f), _sensibility, 0.1f, 1.5f);
-        GUI.Label(new Rect(_wController * _ratio4, _hController * 0.6f + (_ratio6), _wController, _hController * 0.2f), Base.texts[3], _curentSkin.GetStyle("TextOptons"));
+        _sensibility = GUI.HorizontalSlider(new Rect(_wController * 0.45f, _hController * 0.65f + (_rowShift), _wController * 0.5f, _hController * 0.1f), _sensibility, 0.1f, 1.5f);
+        GUI.Label(new Rect(_wController * _textOffset, _hController * 0.6f + (_rowShift), _wController, _hController * 0.2f), Base.texts[3], _curentSkin.GetStyle("TextOptons"));
         GUI.EndGroup();
         #endregion
 
@@ -317,9 +317,9 @@ public class Options_menu : MonoBehaviour {
 
         GUI.color = new Color(1f, 1f, 1f, 1f);
         _messages = GUI.Toggle
-            (new Rect(_wLang * 0.05f, _hLang * (_ratio4 + 0.65f), _hLang * (_ratio3), _hLang * (_ratio3)), _messages, string.Empty);
+            (new Rect(_wLang * 0.05f, _hLang * (_textOffset + 0.65f), _hLang * (_toggleSize), _hLang * (_toggleSize)), _messages, string.Empty);
         GUI.Label
-            (new Rect(_wLang * 0.2f, _hLang * (_ratio4 + 0.68f), _wLang, _hLang * 0.2f), Base.texts[4], _curentSkin.GetStyle("TextOptons"));
+            (new Rect(_wLang * 0.2f, _hLang * (_textOffset + 0.68f), _wLang, _hLang * 0.2f), Base.texts[4], _curentSkin.GetStyle("TextOptons"));
         GUI.EndGroup();
         #endregion
 
@@ -327,14 +327,14 @@ public class Options_menu : MonoBehaviour {
         // _w × 0.8 equals _w − _w × 0.2, so this is the fourth page, like the others.
         GUI.BeginGroup(new Rect((_w * 0.8f) * 3f, 0f, _w*0.8f, _h * 0.6f), string.Empty, _curentSkin.GetStyle("Unvisible"));
         _muteSound = GUI.Toggle
-            (new Rect(0f, _hLang * (_ratio4+0.65f), _hSound * (_ratio3), _hSound * (_ratio3)), _muteSound, string.Empty);
-        GUI.Label(new Rect(_wSound/_ratio5 + _ratio7, _hLang * (_ratio4 + 0.68f), _wSound, _hSound * 0.2f), Base.texts[5], _curentSkin.GetStyle("TextOptons"));
+            (new Rect(0f, _hLang * (_textOffset+0.65f), _hSound * (_toggleSize), _hSound * (_toggleSize)), _muteSound, string.Empty);
+        GUI.Label(new Rect(_wSound/_soundLabelDivisor + _soundLabelIndent, _hLang * (_textOffset + 0.68f), _wSound, _hSound * 0.2f), Base.texts[5], _curentSkin.GetStyle("TextOptons"));
         
-        _musicVolume = GUI.HorizontalSlider(new Rect(_wSound * 0.3f, _hSound * 0.1f + (_ratio6), _wSound * 0.5f, _hSound * 0.1f), _musicVolume, 0f, 1f);
-        GUI.Label(new Rect(0f, _hSound * 0.05f + (_ratio6), _wSound, _hSound * 0.2f), Base.texts[6], _curentSkin.GetStyle("TextOptons"));
+        _musicVolume = GUI.HorizontalSlider(new Rect(_wSound * 0.3f, _hSound * 0.1f + (_rowShift), _wSound * 0.5f, _hSound * 0.1f), _musicVolume, 0f, 1f);
+        GUI.Label(new Rect(0f, _hSound * 0.05f + (_rowShift), _wSound, _hSound * 0.2f), Base.texts[6], _curentSkin.GetStyle("TextOptons"));
 
-        _soundEffects = GUI.HorizontalSlider(new Rect(_wSound * 0.3f, _hSound * 0.35f + (_ratio6), _wSound * 0.5f, _hSound * 0.1f), _soundEffects, 0f, 1f);
-        GUI.Label(new Rect(0f, _hSound * 0.3f + (_ratio6), _wSound, _hSound * 0.2f), Base.texts[7], _curentSkin.GetStyle("TextOptons"));
+        _soundEffects = GUI.HorizontalSlider(new Rect(_wSound * 0.3f, _hSound * 0.35f + (_rowShift), _wSound * 0.5f, _hSound * 0.1f), _soundEffects, 0f, 1f);
+        GUI.Label(new Rect(0f, _hSound * 0.3f + (_rowShift), _wSound, _hSound * 0.2f), Base.texts[7], _curentSkin.GetStyle("TextOptons"));
         GUI.EndGroup();
         #endregion
 
@@ -343,10 +343,10 @@ public class Options_menu : MonoBehaviour {
 
     void WindowHelp(int windowID)
     {
-        scrollHelp = GUI.BeginScrollView(new Rect(_w_help * 0.04f, _h_help * (_ratio8), _w_help * 0.92f, _h_help * (_ratio9)), 
+        scrollHelp = GUI.BeginScrollView(new Rect(_w_help * 0.04f, _h_help * (_helpTop), _w_help * 0.92f, _h_help * (_helpViewHeight)), 
             scrollHelp, new Rect(0f, 0f, 0f, helpHeight), GUIStyle.none, GUIStyle.none);
         GUI.skin.GetStyle("help").fontSize = fontSize_help;
-        GUI.Label(new Rect(0f, _h_help * _ratio8, _w_help * 0.92f, helpHeight), helpText, _curentSkin.GetStyle("help"));
+        GUI.Label(new Rect(0f, _h_help * _helpTop, _w_help * 0.92f, helpHeight), helpText, _curentSkin.GetStyle("help"));
         GUI.EndScrollView();
     }
 
@@ -399,20 +399,20 @@ public class Options_menu : MonoBehaviour {
         float _hBloc = _Bloc.normal.background.height;
         _hBloc *= Base.interfaceRatio;
         // The top panel starts one screen height above the top and drops in with the window.
-        _Window_TopPanel = new Rect(0f, 0 - (float)Screen.height, (float)Screen.width, _hBloc);
+        _Window_TopPanel = new Rect(0f, 0 - Screen.height, Screen.width, _hBloc);
 
-        // roundValue is the panel width, which is the full screen width, so the money label sits
-        // flush against the right edge.
-        float coef = Base.interfaceRatio, roundValue = _Window_TopPanel.xMax - _Window_TopPanel.xMin;
-        var _ss = _curentSkin.GetStyle("menu_money");
-        float _wMoney = _ss.normal.background.width * coef, _hMoney = _ss.normal.background.height * coef, _locationY = roundValue - _wMoney;
-        _topPanel = new Rect(_locationY, 0f, _wMoney, _hMoney);
+        // The panel takes the full screen width, so the money label sits flush against the right
+        // edge.
+        float coef = Base.interfaceRatio, panelWidth = _Window_TopPanel.xMax - _Window_TopPanel.xMin;
+        var _moneyStyle = _curentSkin.GetStyle("menu_money");
+        float _wMoney = _moneyStyle.normal.background.width * coef, _hMoney = _moneyStyle.normal.background.height * coef, _moneyX = panelWidth - _wMoney;
+        _topPanel = new Rect(_moneyX, 0f, _wMoney, _hMoney);
 
-        var _ss2 = _curentSkin.GetStyle("board_name");
+        var _nameStyle = _curentSkin.GetStyle("board_name");
         // The name plate is centred and shifted 30 scaled units left.
-        float _w1 = _ss2.normal.background.width * coef, _h1 = _ss2.normal.background.height * coef,
-            _locationX = (Screen.width - _w1) / 2f - 30f * coef;
-        _name = new Rect(_locationX, 0f, _w1, _h1);
+        float _wName = _nameStyle.normal.background.width * coef, _hName = _nameStyle.normal.background.height * coef,
+            _nameX = (Screen.width - _wName) / 2f - 30f * coef;
+        _name = new Rect(_nameX, 0f, _wName, _hName);
 
         _w = _Window_bloc_options.xMax - _Window_bloc_options.xMin;
         _h = _Window_bloc_options.yMax - _Window_bloc_options.yMin;
@@ -432,23 +432,23 @@ public class Options_menu : MonoBehaviour {
 
         //Constants
         float lerp;
-        // t is 0 at aspect 1.32 and 1 at 1.78, clamped. _ratio2 comes out 0.07 at any aspect.
+        // t is 0 at aspect 1.32 and 1 at 1.78, clamped. _iconsY comes out 0.07 at any aspect.
         lerp = Mathf.InverseLerp(1.32f, 1.78f, camera.aspect);
-        _ratio2 = Mathf.Lerp(0.07f, 0.07f, lerp);
-        _ratio6 = Mathf.Lerp(20f, 60f, lerp);
-        // t is 0 at a height of 480 and 1 at 800. At 640, t = 0.5, so _ratio3 = 0.235, _ratio4 =
-        // 0.08 and _ratio5 = 15.
-        lerp = Mathf.InverseLerp(480, 800, (float)Screen.height);
-        _ratio3 = Mathf.Lerp(0.27f, 0.2f, lerp);
-        _ratio4 = Mathf.Lerp(0.1f, 0.06f, lerp);
-        _ratio5 = Mathf.Lerp(10f, 20f, lerp);
+        _iconsY = Mathf.Lerp(0.07f, 0.07f, lerp);
+        _rowShift = Mathf.Lerp(20f, 60f, lerp);
+        // t is 0 at a height of 480 and 1 at 800. At 640, t = 0.5, so _toggleSize = 0.235,
+        // _textOffset = 0.08 and _soundLabelDivisor = 15.
+        lerp = Mathf.InverseLerp(480, 800, Screen.height);
+        _toggleSize = Mathf.Lerp(0.27f, 0.2f, lerp);
+        _textOffset = Mathf.Lerp(0.1f, 0.06f, lerp);
+        _soundLabelDivisor = Mathf.Lerp(10f, 20f, lerp);
         // This is integer division before the clamp. A width of 1280 gives 98 and 3000 gives 200.
-        _ratio7 = Mathf.Clamp(Screen.width / 13, 80, 200);
+        _soundLabelIndent = Mathf.Clamp(Screen.width / 13, 80, 200);
         
         // The help view starts lower and is shorter on small screens: 0.1/0.8 of the height at
         // 480, 0.05/0.89 at 800.
-        _ratio8 = Mathf.Lerp(0.1f, 0.05f, lerp);
-        _ratio9 = Mathf.Lerp(0.8f, 0.89f, lerp);
+        _helpTop = Mathf.Lerp(0.1f, 0.05f, lerp);
+        _helpViewHeight = Mathf.Lerp(0.8f, 0.89f, lerp);
     }
 
     void Settings()
