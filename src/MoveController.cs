@@ -50,7 +50,7 @@ public class MoveController : MonoBehaviour {
     // Снег при торможении сноубордиста.
     private Transform breakingSnow;
 
-    private int num;
+    private int sliderIndex;
 
     private RaycastHit hitF;
     private RaycastHit hitB;
@@ -79,10 +79,10 @@ public class MoveController : MonoBehaviour {
     private Vector3 snap;
     private float distF, distB;
     
-    private readonly float[] massiveX = new float[10];
+    private readonly float[] samplesX = new float[10];
     
     private Vector3 velProjected;
-    private int numX;
+    private int indexX;
     private bool corVelocity = true;
 
     //Обьекты источников света для теней.
@@ -122,7 +122,7 @@ public class MoveController : MonoBehaviour {
     private float jumpability;
     
     public MoverInfo info;
-    public Del2 checkTrikcs;
+    public TrickCheck checkTrikcs;
     private float startTouchTime;
     private float timeWall;
     [HideInInspector]
@@ -174,28 +174,28 @@ public class MoveController : MonoBehaviour {
 
         public bool fallingOn;
 
-        public MoverInfo(bool p1, float p2, UpDown p3, bool p4) {
-            this.onSurface = p1;
-            this.velocity = p2;
-            // Every float field takes p2 and every bool field takes p4, so one call sets all
-            // timers, speeds and indices to the same value. Start passes 0 and false to get a
-            // zeroed state.
-            this.flyTime = p2;
-            this.turn = p2;
-            this.turnTime = p2;
-            this.flyingState = p3;
-            this.averageX = p2;
-            this.longJump = p4;
-            this.smallJump = p4;
-            this.smallJumpTime = p2;
-            this.dot = p2;
-            this.shadowLerpIndex = p2;
-            this.shadowCenterLerpIndex = p2;
-            this.terrainRocks = p4;
-            this.surfaceY = p2;
-            this.trickOn = p4;
-            this.breakOn = p4;
-            this.fallingOn = p4;
+        public MoverInfo(bool onSurface, float allFloats, UpDown flyingState, bool allBools) {
+            this.onSurface = onSurface;
+            this.velocity = allFloats;
+            // Every float field takes allFloats and every bool field takes allBools, so one call
+            // sets all timers, speeds and indices to the same value. Start passes 0 and false to
+            // get a zeroed state.
+            this.flyTime = allFloats;
+            this.turn = allFloats;
+            this.turnTime = allFloats;
+            this.flyingState = flyingState;
+            this.averageX = allFloats;
+            this.longJump = allBools;
+            this.smallJump = allBools;
+            this.smallJumpTime = allFloats;
+            this.dot = allFloats;
+            this.shadowLerpIndex = allFloats;
+            this.shadowCenterLerpIndex = allFloats;
+            this.terrainRocks = allBools;
+            this.surfaceY = allFloats;
+            this.trickOn = allBools;
+            this.breakOn = allBools;
+            this.fallingOn = allBools;
         }
 
     }
@@ -420,24 +420,22 @@ public class MoveController : MonoBehaviour {
 
         }
 
-        // This local shadows the int field num. The field keeps the slider index that is passed to
-        // checkTrikcs on release.
-        Single num;
+        float pressTime;
         if (this.jump_prew) {
 
             if (canTricks) {
 
                 //Выбирается трюки с перемещением шкалы.
-                num = Time.timeSinceLevelLoad - this.startTouchTime;
+                pressTime = Time.timeSinceLevelLoad - this.startTouchTime;
                 CursorController.cursorController.trickSliderColor = Color.Lerp(
                                                                                 new Color(0.18f, 0.45f, 0.73f, 1f),
                                                                                 new Color(1f, 0.49f, 0.07f, 1f),
-                                                                                Mathf.InverseLerp(0, 3.5f, num)
+                                                                                Mathf.InverseLerp(0, 3.5f, pressTime)
                                                                             );
 
                 //Продолжительность нажатия на шкале.
-                this.num = (int)Mathf.Lerp(0, 8, Mathf.InverseLerp(0, 3.5f, num));
-                CursorController.cursorController.aTricks = this.sliderTextures[this.num];
+                this.sliderIndex = (int)Mathf.Lerp(0, 8, Mathf.InverseLerp(0, 3.5f, pressTime));
+                CursorController.cursorController.aTricks = this.sliderTextures[this.sliderIndex];
 
             } else {
                 CursorController.cursorController.trickSliderColor = Color.green;
@@ -448,7 +446,7 @@ public class MoveController : MonoBehaviour {
         }
         
         //Касание экрана , анимации трюков.
-        if (animator.isTrick || endTouch && checkTrikcs(Time.timeSinceLevelLoad - this.startTouchTime, this.num)) {
+        if (animator.isTrick || endTouch && checkTrikcs(Time.timeSinceLevelLoad - this.startTouchTime, this.sliderIndex)) {
             return;
         }
 
@@ -641,7 +639,7 @@ public class MoveController : MonoBehaviour {
 
                 Vector3 reflected = Vector3.Reflect(vectorToPoint, hit.normal).normalized;
 
-                const float REDUCE_SPEED_FACTOR = (float)0.4f;
+                const float REDUCE_SPEED_FACTOR = 0.4f;
 
                 var reduceSpeed = velocityMagnitude * REDUCE_SPEED_FACTOR;
                 // The rider leaves along the mirrored direction at 40% speed. For example, 30
@@ -670,34 +668,34 @@ public class MoveController : MonoBehaviour {
     //Направление доски по склону.
     private Vector3 Direction() {
 
-        var vecZero = Vector3.zero;
-        var downVel = Vector3.zero;
+        var hitPointF = Vector3.zero;
+        var hitPointB = Vector3.zero;
 
         // Both rays start 3 units above their points, so a slightly buried board still hits the
         // terrain under it.
-        var rayStart = new Vector3(this.trRayForward.position.x, this.trRayForward.position.y + upRayPoint, this.trRayForward.position.z);
+        var rayStartF = new Vector3(this.trRayForward.position.x, this.trRayForward.position.y + upRayPoint, this.trRayForward.position.z);
         
-        var isHit = Physics.Raycast(rayStart, -Vector3.up, out this.hitF, RAY_LENGTH, LAYER_MASK);
+        var isHitF = Physics.Raycast(rayStartF, -Vector3.up, out this.hitF, RAY_LENGTH, LAYER_MASK);
         
-        if (isHit) {
+        if (isHitF) {
 
-            vecZero = this.hitF.point;
+            hitPointF = this.hitF.point;
             this.camController.currentTerrain = this.hitF.transform;
 
-            Debug.DrawLine(rayStart, this.hitF.point, Color.red);
+            Debug.DrawLine(rayStartF, this.hitF.point, Color.red);
         }
         
-        var rayStart2 = new Vector3(this.trRayBack.position.x, this.trRayBack.position.y + upRayPoint, this.trRayBack.position.z);
-        bool isHit2 = Physics.Raycast(rayStart2, -Vector3.up, out this.hitB, RAY_LENGTH, LAYER_MASK);
+        var rayStartB = new Vector3(this.trRayBack.position.x, this.trRayBack.position.y + upRayPoint, this.trRayBack.position.z);
+        bool isHitB = Physics.Raycast(rayStartB, -Vector3.up, out this.hitB, RAY_LENGTH, LAYER_MASK);
 
-        if (isHit2) {
-            downVel = this.hitB.point;
-            Debug.DrawLine(rayStart2, this.hitB.point, Color.red);
+        if (isHitB) {
+            hitPointB = this.hitB.point;
+            Debug.DrawLine(rayStartB, this.hitB.point, Color.red);
         }
 
         // If neither ray finds terrain within RAY_LENGTH, the run ends with the death sound and
         // this component disables itself.
-        if (!isHit && !isHit2) {
+        if (!isHitF && !isHitB) {
             CursorController.cursorController.StartToMenuTimer(Base.texts[43], 0.1f);
             SoundsController.sounder.PlaySexSound("death", 10);
             CursorController.cursorController.EndOfLocationSettings_Easy();
@@ -706,7 +704,7 @@ public class MoveController : MonoBehaviour {
 
         // The result runs from the back hit to the front hit, so the board faces down the slope.
         // If one ray misses, its point stays at the origin.
-        return vecZero - downVel;
+        return hitPointF - hitPointB;
 
     }
 
@@ -723,7 +721,7 @@ public class MoveController : MonoBehaviour {
 
         Vector3 velocityEndPoint, velocityEndPointProjected;
 
-        const float DISTFOWARD = (float)10f; 
+        const float DISTFOWARD = 10f; 
         var ray = new Ray(mTrans.position, mRigid.velocity);
         velocityEndPoint = ray.GetPoint(DISTFOWARD);
 
@@ -788,8 +786,7 @@ public class MoveController : MonoBehaviour {
                     this.CheckDown(dTime);
                     this.info.longJump = true;
 
-                    float timef = Time.timeSinceLevelLoad - info.flyTime;
-                    CursorController.cursorController.best.timeFly += timef;
+                    CursorController.cursorController.best.timeFly += dTime;
 
                 } else {
                     this.info.longJump = false;
@@ -914,7 +911,7 @@ public class MoveController : MonoBehaviour {
 
         Vector3 velocityEndPoint, velocityEndPointProjected;
 
-        const float DISTFOWARD = (float) 10f;
+        const float DISTFOWARD = 10f;
         var ray = new Ray(this.mTrans.position, this.moveDirection);
 
         velocityEndPoint = ray.GetPoint(DISTFOWARD);
@@ -982,8 +979,8 @@ public class MoveController : MonoBehaviour {
 
         } else if (controls == 0) {
 
-            const float JUMP_TURN_X_FACTOR = (float)5f;
-            const float TURN_FACTOR = (float)50f;
+            const float JUMP_TURN_X_FACTOR = 5f;
+            const float TURN_FACTOR = 50f;
 
             info.turn = CursorController.cursorController.mPosition.x;
             // While the jump button is held, steering is a fifth as strong.
@@ -992,8 +989,8 @@ public class MoveController : MonoBehaviour {
 
         } else {
 
-            const float JUMP_TURN_X_FACTOR = (float ) 5f;
-            const float TURN_FACTOR = (float) 400f;
+            const float JUMP_TURN_X_FACTOR = 5f;
+            const float TURN_FACTOR = 400f;
 
             info.turn = CursorController.cursorController.turn;
             turnVelocity = (!this.jump_prew ? info.turn : info.turn/JUMP_TURN_X_FACTOR) * Time.deltaTime * sensibility;
@@ -1037,19 +1034,19 @@ public class MoveController : MonoBehaviour {
     //Усредняем x координату за 10 кадров.
     private void SetAverageXFrom10() {
 
-        // This is a ring index over massiveX. It is pre-incremented, so the first sample goes to
+        // This is a ring index over samplesX. It is pre-incremented, so the first sample goes to
         // slot 1 and slot 0 is written on the tenth call.
-        if (++this.numX == 10)
-            this.numX = 0;
+        if (++this.indexX == 10)
+            this.indexX = 0;
 
-        this.massiveX[this.numX] = this.animator.Get180Angel(this.mTrans.eulerAngles.x);
+        this.samplesX[this.indexX] = this.animator.Get180Angel(this.mTrans.eulerAngles.x);
         
         // The average only moves while turn is within ±0.5. During hard turns it holds its last
         // value, but the buffer keeps filling.
         if (!(info.turn < 0.5f && info.turn > -0.5f)) 
             return;
 
-        var sum = this.massiveX.Sum();
+        var sum = this.samplesX.Sum();
         // Unfilled slots count as zero, so for the first ten frames sum/10 is pulled toward 0. The
         // 0.1 lerp smooths it further.
         info.averageX = Mathf.Lerp(info.averageX, sum/10, 0.1f);
@@ -1061,7 +1058,7 @@ public class MoveController : MonoBehaviour {
     //  Методы трюков.
     ////////////////////////////////////////////////////////////
 
-    public delegate bool Del2(float touchTime, int sliderValue);
+    public delegate bool TrickCheck(float touchTime, int sliderValue);
 
     //Падение игрока.
     private void Prew_RagDoll() {
@@ -1193,9 +1190,9 @@ public class MoveController : MonoBehaviour {
                 isOk = true;
             }
 
-            // This is the near-ground case. hitCurrent.distance - 3 < 1 means the surface is
-            // within 1 of the ray point.
-            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - 3 < 1) {
+            // This is the near-ground case. hitCurrent.distance - upRayPoint < 1 means the surface
+            // is within 1 of the ray point.
+            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - upRayPoint < 1) {
 
                 this.animator.PlayJumpTurnForw();
 
@@ -1230,7 +1227,7 @@ public class MoveController : MonoBehaviour {
         
         if (sliderValue >= 3 && CheckCliff()) {
             float points = 0;
-            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - 3 < 1) {
+            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - upRayPoint < 1) {
                 // With slider 3 the trick still counts and returns true, but StartTrick receives 0
                 // points and no animation plays.
                 if (sliderValue > 3) {
@@ -1295,7 +1292,7 @@ public class MoveController : MonoBehaviour {
             }
 
 
-            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - 3 < 1) {
+            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - upRayPoint < 1) {
 
                 if (sliderValue > 3) {
                     this.animator.PlayJumpTurnForw();
@@ -1374,7 +1371,7 @@ public class MoveController : MonoBehaviour {
             }
 
 
-            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - 3 < 1) {
+            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - upRayPoint < 1) {
 
                 if (sliderValue > 3) {
                     this.animator.PlayJumpTurnForw();
@@ -1454,7 +1451,7 @@ public class MoveController : MonoBehaviour {
             }
 
 
-            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - 3 < 1) {
+            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - upRayPoint < 1) {
 
                 if (sliderValue < 4) {
                     this.animator.PlayJumpTurnForw();
@@ -1543,7 +1540,7 @@ public class MoveController : MonoBehaviour {
             }
 
 
-            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - 3 < 1) {
+            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - upRayPoint < 1) {
 
                 if (sliderValue < 4) {
                     this.animator.PlayJumpTurnForw();
@@ -1639,7 +1636,7 @@ public class MoveController : MonoBehaviour {
             }
 
 
-            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - 3 < 1) {
+            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - upRayPoint < 1) {
 
                 if (sliderValue < 4) {
                     this.animator.PlayJumpTurnForw();
@@ -1733,7 +1730,7 @@ public class MoveController : MonoBehaviour {
             }
 
 
-            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - 3 < 1) {
+            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - upRayPoint < 1) {
 
                 if (sliderValue < 4) {
                     this.animator.PlayJumpTurnForw();
@@ -1839,7 +1836,7 @@ public class MoveController : MonoBehaviour {
             }
 
 
-            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - 3 < 1) {
+            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - upRayPoint < 1) {
 
                 if (sliderValue < 4) {
                     this.animator.PlayJumpTurnForw();
@@ -1943,7 +1940,7 @@ public class MoveController : MonoBehaviour {
             }
 
 
-            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - 3 < 1) {
+            if (distDown < 5 && distDown > 0 && info.velocity > 7 && hitCurrent.distance - upRayPoint < 1) {
 
                 if (sliderValue < 4) {
                     this.animator.PlayJumpTurnForw();
