@@ -110,7 +110,7 @@ public class Animator_OWN : MonoBehaviour
 	float choisenIndex = 0;
 	
 	[HideInInspector] public bool idleStay = true;
-	bool firtsFrame_smallJump = false;
+	bool firstFrame_smallJump = false;
 	/// <summary>
 	/// Time the rider left the stay animations for the jump animations, or 0 when no airborne turn
 	/// is being timed. PlayStayAnimations adds the elapsed span to the best turn time and resets
@@ -614,7 +614,7 @@ public class Animator_OWN : MonoBehaviour
 	void PlayStayAnimations ()
 	{
 		PlayZeroJumpAnimations ();
-		float angelZ = 0;
+		float angleZ = 0;
 		
 		// Braking uses a short 0.17 s fade so the brake pose reacts quickly. Riding uses a slow
 		// 0.7 s fade.
@@ -631,23 +631,23 @@ public class Animator_OWN : MonoBehaviour
 				// Playback speed follows velocity clamped to 5–15, divided by 15, so it ranges
 				// from 1/3 to 1. For example, speed 9 gives 0.6.
 				idleR.speed = Mathf.Clamp (moveController.info.velocity, 5, 15) / 15f;
-				angelZ = transform.eulerAngles.z;
+				angleZ = transform.eulerAngles.z;
 				
 			} else {
 				animation.CrossFade (idleL.name, 0.7f);
 				idleL.speed = Mathf.Clamp (moveController.info.velocity, 5, 15) / 15f;
 				// Mirrors the roll angle for the left stance, so that 0–60 still means a lean to
 				// the left and 300–360 a lean to the right in AddLeanAnimations.
-				angelZ = 360 - transform.eulerAngles.z;
+				angleZ = 360 - transform.eulerAngles.z;
 			}
 		}
 		
-		float angelX = transform.eulerAngles.x;
+		float angleX = transform.eulerAngles.x;
 		
 		// These additive layers are re-enabled here every frame because PlayZeroStayAnimations and
 		// the trick and fall delegates disable them.
 		AddJumpUPAnimation ();
-		AddLeanAnimations (angelX, angelZ);
+		AddLeanAnimations (angleX, angleZ);
 		AddCCW_CWAnimations ();
 		AddFallAnimation ();
 		AddSpeedIdle ();
@@ -655,7 +655,7 @@ public class Animator_OWN : MonoBehaviour
 		
 		// Arms PlayJumpAnimations to pick a new jump idle on the first frame it runs after any
 		// stay frame.
-		firtsFrame_smallJump = true;
+		firstFrame_smallJump = true;
 		
 		// Closes the airborne-turn timer opened in PlayJumpAnimations and adds its span to the
 		// best turn time.
@@ -703,7 +703,7 @@ public class Animator_OWN : MonoBehaviour
 	{
 		// On the first jump frame, a jump idle is picked from the joystick's held state. After
 		// that it changes only on a Down or Up edge.
-		if (firtsFrame_smallJump) {
+		if (firstFrame_smallJump) {
 			if (CursorController.cursorController.jumpJoy == CursorController.JumpJoy.Pushed) {
 				ChangeJumpAnimation (true);
 			} else {
@@ -726,7 +726,7 @@ public class Animator_OWN : MonoBehaviour
 		if (timeTurn == 0)
 			timeTurn = Time.timeSinceLevelLoad;
 		
-		firtsFrame_smallJump = false;
+		firstFrame_smallJump = false;
 	}
 	
 	void PlayZeroJumpAnimations ()
@@ -807,10 +807,10 @@ public class Animator_OWN : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// First resets every correction to time 0, then sets the fore/aft pair from angelX and either
-	/// the left or the right pair from angelZ. Corrections not written this frame stay at 0.
+	/// First resets every correction to time 0, then sets the fore/aft pair from angleX and either
+	/// the left or the right pair from angleZ. Corrections not written this frame stay at 0.
 	/// </summary>
-	void AddLeanAnimations (float angelX, float angelZ)
+	void AddLeanAnimations (float angleX, float angleZ)
 	{
 		foreach (AnimationState anim in corrections) {
 			anim.enabled = true;
@@ -823,35 +823,35 @@ public class Animator_OWN : MonoBehaviour
 		}
 		
 		// The neutral pitch blends from 0 at speed 5 to averageX at speed 20, and the lean range
-		// is ±60 degrees around it. For example, with a neutral pitch of 0 and angelX 30, leanB
+		// is ±60 degrees around it. For example, with a neutral pitch of 0 and angleX 30, leanB
 		// targets 0.5.
 		float averageX = Mathf.Lerp (0, moveController.info.averageX, Mathf.InverseLerp (5, 20, moveController.info.velocity));
-		float z_range_max = Get180Angel (averageX + 60);
-		float z_range_min = Get180Angel (averageX - 60);
+		float z_range_max = Get180Angle (averageX + 60);
+		float z_range_min = Get180Angle (averageX - 60);
 		
 		// Stance weight is multiplied in after smoothing, so when goofy is 0 the stored time is 0
 		// again on the next frame.
-		leanB.normalizedTime = Mathf.Lerp (leanB.normalizedTime, Mathf. InverseLerp (averageX, z_range_max, Mathf.Clamp (Get180Angel (angelX), averageX, z_range_max)), indexLean) * goofy;
-		leanF.normalizedTime = Mathf.Lerp (leanF.normalizedTime, Mathf. InverseLerp (averageX, z_range_min, Mathf.Clamp (Get180Angel (angelX), z_range_min, averageX)), indexLean) * goofy;
+		leanB.normalizedTime = Mathf.Lerp (leanB.normalizedTime, Mathf. InverseLerp (averageX, z_range_max, Mathf.Clamp (Get180Angle (angleX), averageX, z_range_max)), indexLean) * goofy;
+		leanF.normalizedTime = Mathf.Lerp (leanF.normalizedTime, Mathf. InverseLerp (averageX, z_range_min, Mathf.Clamp (Get180Angle (angleX), z_range_min, averageX)), indexLean) * goofy;
 
-		L_leanB.normalizedTime = Mathf.Lerp (L_leanB.normalizedTime, Mathf. InverseLerp (averageX, z_range_max, Mathf.Clamp (Get180Angel (angelX), averageX, z_range_max)), indexLean) * regular;
-		L_leanF.normalizedTime = Mathf.Lerp (L_leanF.normalizedTime, Mathf. InverseLerp (averageX, z_range_min, Mathf.Clamp (Get180Angel (angelX), z_range_min, averageX)), indexLean) * regular;
+		L_leanB.normalizedTime = Mathf.Lerp (L_leanB.normalizedTime, Mathf. InverseLerp (averageX, z_range_max, Mathf.Clamp (Get180Angle (angleX), averageX, z_range_max)), indexLean) * regular;
+		L_leanF.normalizedTime = Mathf.Lerp (L_leanF.normalizedTime, Mathf. InverseLerp (averageX, z_range_min, Mathf.Clamp (Get180Angle (angleX), z_range_min, averageX)), indexLean) * regular;
 
 		// Rolls of 0–60 go to the left pair and 300–360 to the right pair. Drive grows with speed
 		// 5–20, and lean takes the remainder. For example, a roll of 30 at speed 20 gives drive
 		// 0.5 and lean 0.5 minus the current drive.
-		if (angelZ < 180) {
-			driveL.normalizedTime = Mathf. Lerp (driveL.normalizedTime, Mathf. InverseLerp (0, 360 - 300, Mathf.Clamp (angelZ, 0, 360 - 300)) * Mathf. InverseLerp (5, 20, moveController.info.velocity), indexLean) * goofy;
-			leanL.normalizedTime = Mathf. Lerp (leanL.normalizedTime, Mathf.Clamp01 (Mathf. InverseLerp (0, 360 - 300, Mathf.Clamp (angelZ, 0, 360 - 300)) - driveL.normalizedTime), indexLean) * goofy;
+		if (angleZ < 180) {
+			driveL.normalizedTime = Mathf. Lerp (driveL.normalizedTime, Mathf. InverseLerp (0, 360 - 300, Mathf.Clamp (angleZ, 0, 360 - 300)) * Mathf. InverseLerp (5, 20, moveController.info.velocity), indexLean) * goofy;
+			leanL.normalizedTime = Mathf. Lerp (leanL.normalizedTime, Mathf.Clamp01 (Mathf. InverseLerp (0, 360 - 300, Mathf.Clamp (angleZ, 0, 360 - 300)) - driveL.normalizedTime), indexLean) * goofy;
 			
-			L_driveL.normalizedTime = Mathf. Lerp (L_driveL.normalizedTime, Mathf. InverseLerp (0, 360 - 300, Mathf.Clamp (angelZ, 0, 360 - 300)) * Mathf. InverseLerp (5, 20, moveController.info.velocity), indexLean) * regular;
-			L_leanL.normalizedTime = Mathf. Lerp (L_leanL.normalizedTime, Mathf.Clamp01 (Mathf. InverseLerp (0, 360 - 300, Mathf.Clamp (angelZ, 0, 360 - 300)) - L_driveL.normalizedTime), indexLean) * regular;
+			L_driveL.normalizedTime = Mathf. Lerp (L_driveL.normalizedTime, Mathf. InverseLerp (0, 360 - 300, Mathf.Clamp (angleZ, 0, 360 - 300)) * Mathf. InverseLerp (5, 20, moveController.info.velocity), indexLean) * regular;
+			L_leanL.normalizedTime = Mathf. Lerp (L_leanL.normalizedTime, Mathf.Clamp01 (Mathf. InverseLerp (0, 360 - 300, Mathf.Clamp (angleZ, 0, 360 - 300)) - L_driveL.normalizedTime), indexLean) * regular;
 		} else {
-			driveR.normalizedTime = Mathf.Lerp (driveR.normalizedTime, Mathf. InverseLerp (360, 300, Mathf.Clamp (angelZ, 300, 360)) * Mathf. InverseLerp (5, 20, moveController.info.velocity), indexLean) * goofy;
-			leanR.normalizedTime = Mathf.Lerp (leanR.normalizedTime, Mathf.Clamp01 (Mathf. InverseLerp (360, 300, Mathf.Clamp (angelZ, 300, 360)) - driveR.normalizedTime), indexLean) * goofy;
+			driveR.normalizedTime = Mathf.Lerp (driveR.normalizedTime, Mathf. InverseLerp (360, 300, Mathf.Clamp (angleZ, 300, 360)) * Mathf. InverseLerp (5, 20, moveController.info.velocity), indexLean) * goofy;
+			leanR.normalizedTime = Mathf.Lerp (leanR.normalizedTime, Mathf.Clamp01 (Mathf. InverseLerp (360, 300, Mathf.Clamp (angleZ, 300, 360)) - driveR.normalizedTime), indexLean) * goofy;
 			
-			L_driveR.normalizedTime = Mathf. Lerp (L_driveR.normalizedTime, Mathf. InverseLerp (360, 300, Mathf.Clamp (angelZ, 300, 360)) * Mathf. InverseLerp (5, 20, moveController.info.velocity), indexLean) * regular;
-			L_leanR.normalizedTime = Mathf. Lerp (L_leanR.normalizedTime, Mathf.Clamp01 (Mathf. InverseLerp (360, 300, Mathf.Clamp (angelZ, 300, 360)) - L_driveR.normalizedTime), indexLean) * regular;
+			L_driveR.normalizedTime = Mathf. Lerp (L_driveR.normalizedTime, Mathf. InverseLerp (360, 300, Mathf.Clamp (angleZ, 300, 360)) * Mathf. InverseLerp (5, 20, moveController.info.velocity), indexLean) * regular;
+			L_leanR.normalizedTime = Mathf. Lerp (L_leanR.normalizedTime, Mathf.Clamp01 (Mathf. InverseLerp (360, 300, Mathf.Clamp (angleZ, 300, 360)) - L_driveR.normalizedTime), indexLean) * regular;
 		}
 	}
 	
@@ -859,13 +859,13 @@ public class Animator_OWN : MonoBehaviour
 	/// Maps 0–360 Euler angles to -180..180 by subtracting 360 once above 180. For example, 350
 	/// becomes -10. Inputs at or below -180 pass through unchanged.
 	/// </summary>
-	public float Get180Angel (float angel)
+	public float Get180Angle (float angle)
 	{
-		if (angel > 180) {
-			angel -= 360;
+		if (angle > 180) {
+			angle -= 360;
 		}
 		
-		return angel;
+		return angle;
 	}
 	
 	void AddCCW_CWAnimations ()

@@ -34,7 +34,7 @@ public class BoardSnowEffect : MonoBehaviour {
 	private float sideXwave = 3.0F;
 	private float lerp = 0.2F;
 
-	private int passLegnth = 8;
+	private int passLength = 8;
 
 	private Vector3[,] pos_LR3 = new Vector3[10, 10];
 	private Vector3[,] pos_LR2 = new Vector3[10, 10];
@@ -144,9 +144,9 @@ public class BoardSnowEffect : MonoBehaviour {
 
 	void PositionForward()
 	{
-		// Picks the slot written passLegnth saves ago, e.g. iCurr 3 with passLegnth 8 gives -5,
-		// then slot 5. passLegnth must stay within 0..10 to keep the index in range.
-		float active = iCurr - passLegnth;
+		// Picks the slot written passLength saves ago, e.g. iCurr 3 with passLength 8 gives -5,
+		// then slot 5. passLength must stay within 0..10 to keep the index in range.
+		float active = iCurr - passLength;
 		if(active < 0) active = 10 + active;
 		
 		// Second index 0 is left and 1 is right. idleStay decides which bone pair trails from the

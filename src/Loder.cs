@@ -392,7 +392,7 @@ public class Loder : MonoBehaviour
 	{
 		// A default trick checker is set first. Location 0 may replace it with the tutorial
 		// checker, and the other locations with one chosen by profile.
-		mover.checkTrikcs = mover.checkTrikcs_None;
+		mover.checkTricks = mover.checkTricks_None;
 		
 		if (snowTreeMat != null) { snowTreeMat.SetColor("_Color", snowTreeColor); }
 		
@@ -408,7 +408,7 @@ public class Loder : MonoBehaviour
 			// so SetHelpString shows the quest text there.
 			if (info.tutorial > 1)
 			{
-				mover.checkTrikcs = mover.checkTrikcs_Tutorial;
+				mover.checkTricks = mover.checkTricks_Tutorial;
 			}
 		}
 		else
@@ -447,18 +447,18 @@ public class Loder : MonoBehaviour
 	void SetTricksMethod()
 	{
 		int b = Base.profile.tricks;
-		// Values outside 1..9 keep the checkTrikcs_None default assigned in SetLocationsSettings.
+		// Values outside 1..9 keep the checkTricks_None default assigned in SetLocationsSettings.
 		switch (b)
 		{
-			case 1: mover.checkTrikcs = mover.checkTrikcs_Normal_1; break;
-			case 2: mover.checkTrikcs = mover.checkTrikcs_Normal_2; break;
-			case 3: mover.checkTrikcs = mover.checkTrikcs_Normal_3; break;
-			case 4: mover.checkTrikcs = mover.checkTrikcs_Normal_4; break;
-			case 5: mover.checkTrikcs = mover.checkTrikcs_Normal_5; break;
-			case 6: mover.checkTrikcs = mover.checkTrikcs_Normal_6; break;
-			case 7: mover.checkTrikcs = mover.checkTrikcs_Normal_7; break;
-			case 8: mover.checkTrikcs = mover.checkTrikcs_Normal_8; break;
-			case 9: mover.checkTrikcs = mover.checkTrikcs_Normal_9; break;
+			case 1: mover.checkTricks = mover.checkTricks_Normal_1; break;
+			case 2: mover.checkTricks = mover.checkTricks_Normal_2; break;
+			case 3: mover.checkTricks = mover.checkTricks_Normal_3; break;
+			case 4: mover.checkTricks = mover.checkTricks_Normal_4; break;
+			case 5: mover.checkTricks = mover.checkTricks_Normal_5; break;
+			case 6: mover.checkTricks = mover.checkTricks_Normal_6; break;
+			case 7: mover.checkTricks = mover.checkTricks_Normal_7; break;
+			case 8: mover.checkTricks = mover.checkTricks_Normal_8; break;
+			case 9: mover.checkTricks = mover.checkTricks_Normal_9; break;
 		}
 	}
 	

@@ -122,7 +122,7 @@ public class MoveController : MonoBehaviour {
     private float jumpability;
     
     public MoverInfo info;
-    public TrickCheck checkTrikcs;
+    public TrickCheck checkTricks;
     private float startTouchTime;
     private float timeWall;
     [HideInInspector]
@@ -446,7 +446,7 @@ public class MoveController : MonoBehaviour {
         }
         
         //Касание экрана , анимации трюков.
-        if (animator.isTrick || endTouch && checkTrikcs(Time.timeSinceLevelLoad - this.startTouchTime, this.sliderIndex)) {
+        if (animator.isTrick || endTouch && checkTricks(Time.timeSinceLevelLoad - this.startTouchTime, this.sliderIndex)) {
             return;
         }
 
@@ -1039,7 +1039,7 @@ public class MoveController : MonoBehaviour {
         if (++this.indexX == 10)
             this.indexX = 0;
 
-        this.samplesX[this.indexX] = this.animator.Get180Angel(this.mTrans.eulerAngles.x);
+        this.samplesX[this.indexX] = this.animator.Get180Angle(this.mTrans.eulerAngles.x);
         
         // The average only moves while turn is within ±0.5. During hard turns it holds its last
         // value, but the buffer keeps filling.
@@ -1118,10 +1118,10 @@ public class MoveController : MonoBehaviour {
         //Расчитываем углы поворота.
         if (this.animator.idleStay) {
             // A wall counts when the board pitch is past 10° in the stance's climbing direction.
-            if (this.animator.Get180Angel(this.mTrans.localEulerAngles.x) < -10) {
+            if (this.animator.Get180Angle(this.mTrans.localEulerAngles.x) < -10) {
                 bRet = true;
             }
-        } else if (this.animator.Get180Angel(this.mTrans.localEulerAngles.x) > 10) {
+        } else if (this.animator.Get180Angle(this.mTrans.localEulerAngles.x) > 10) {
             bRet = true;
         }
 
@@ -1140,10 +1140,10 @@ public class MoveController : MonoBehaviour {
         if (this.animator.idleStay) {
             // A cliff trick is refused when the board pitches more than 17° in the stance's
             // climbing direction.
-            if (this.animator.Get180Angel(this.mTrans.localEulerAngles.x) < -17) {
+            if (this.animator.Get180Angle(this.mTrans.localEulerAngles.x) < -17) {
                 return false;
             }
-        } else if (this.animator.Get180Angel(this.mTrans.localEulerAngles.x) > 17) {
+        } else if (this.animator.Get180Angle(this.mTrans.localEulerAngles.x) > 17) {
             return false;
         }
 
@@ -1152,7 +1152,7 @@ public class MoveController : MonoBehaviour {
 
     }
 
-    public bool checkTrikcs_Tutorial(float touchTime, int sliderValue) {
+    public bool checkTricks_Tutorial(float touchTime, int sliderValue) {
 
         float distDown = -1;
         bool isOk = false;
@@ -1215,7 +1215,7 @@ public class MoveController : MonoBehaviour {
 
     }
 
-    public bool checkTrikcs_Normal_1(float touchTime, int sliderValue) {
+    public bool checkTricks_Normal_1(float touchTime, int sliderValue) {
 
         float distDown = -1;
         bool isOk = false;
@@ -1250,7 +1250,7 @@ public class MoveController : MonoBehaviour {
 
     }
 
-    public bool checkTrikcs_Normal_2(float touchTime, int sliderValue) {
+    public bool checkTricks_Normal_2(float touchTime, int sliderValue) {
 
         float distDown = -1;
         bool isOk = false;
@@ -1316,7 +1316,7 @@ public class MoveController : MonoBehaviour {
 
     }
 
-    public bool checkTrikcs_Normal_3(float touchTime, int sliderValue) {
+    public bool checkTricks_Normal_3(float touchTime, int sliderValue) {
 
         float distDown = -1;
         bool isOk = false;
@@ -1395,7 +1395,7 @@ public class MoveController : MonoBehaviour {
 
     }
 
-    public bool checkTrikcs_Normal_4(float touchTime, int sliderValue) {
+    public bool checkTricks_Normal_4(float touchTime, int sliderValue) {
 
         float distDown = -1;
         bool isOk = false;
@@ -1478,7 +1478,7 @@ public class MoveController : MonoBehaviour {
 
     }
 
-    public bool checkTrikcs_Normal_5(float touchTime, int sliderValue) {
+    public bool checkTricks_Normal_5(float touchTime, int sliderValue) {
 
         float distDown = -1;
         bool isOk = false;
@@ -1567,7 +1567,7 @@ public class MoveController : MonoBehaviour {
 
     }
 
-    public bool checkTrikcs_Normal_6(float touchTime, int sliderValue) {
+    public bool checkTricks_Normal_6(float touchTime, int sliderValue) {
 
         float distDown = -1;
         bool isOk = false;
@@ -1663,7 +1663,7 @@ public class MoveController : MonoBehaviour {
 
     }
 
-    public bool checkTrikcs_Normal_7(float touchTime, int sliderValue) {
+    public bool checkTricks_Normal_7(float touchTime, int sliderValue) {
 
         float distDown = -1;
         bool isOk = false;
@@ -1762,7 +1762,7 @@ public class MoveController : MonoBehaviour {
     }
 
 
-    public bool checkTrikcs_Normal_8(float touchTime, int sliderValue) {
+    public bool checkTricks_Normal_8(float touchTime, int sliderValue) {
 
         float distDown = -1;
         bool isOk = false;
@@ -1865,7 +1865,7 @@ public class MoveController : MonoBehaviour {
         return isOk;
     }
 
-    public bool checkTrikcs_Normal_9(float touchTime, int sliderValue) {
+    public bool checkTricks_Normal_9(float touchTime, int sliderValue) {
 
         float distDown = -1;
         bool isOk = false;
@@ -1971,8 +1971,8 @@ public class MoveController : MonoBehaviour {
     }
 
     //Заглушка для трюка.
-    public bool checkTrikcs_None(float touchTime, int sliderValue) {
-        // Assigning this to checkTrikcs makes every release fall through to the normal jump
+    public bool checkTricks_None(float touchTime, int sliderValue) {
+        // Assigning this to checkTricks makes every release fall through to the normal jump
         // handling.
         return false;
     }

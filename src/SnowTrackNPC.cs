@@ -94,7 +94,7 @@ public class SnowTrackNPC : MonoBehaviour {
 
 		Vector3[] curCorners = new Vector3[2];
 		// Turn 0 gives 1; from 35 degrees it drops to fromSpeed, floored at 0.1.
-		float minDegreeToShow = Mathf.Max(1 - Mathf.InverseLerp(0, 35, Mathf.Abs(Get180Angel(character.turn))),  Mathf.Max(fromSpeed, 0.1f));
+		float minDegreeToShow = Mathf.Max(1 - Mathf.InverseLerp(0, 35, Mathf.Abs(Get180Angle(character.turn))),  Mathf.Max(fromSpeed, 0.1f));
   
 		Vector3 extentPoint = mat.MultiplyPoint3x4(refPos); //bind to the end of the skis
 		extentPoint.y += 1f; //matches scene
@@ -192,8 +192,8 @@ public class SnowTrackNPC : MonoBehaviour {
 		Graphics.DrawMesh(trackMesh, Matrix4x4.identity, trackMat, 8);
 	}
 	
-	float Get180Angel(float angel) {
-		if (angel > 180f) angel -= 360f;
-		return angel;
+	float Get180Angle(float angle) {
+		if (angle > 180f) angle -= 360f;
+		return angle;
 	}
 }
