@@ -10,13 +10,13 @@ using System.Collections;
 public class Animator_OWN : MonoBehaviour
 {
 	MoveController moveController;
-	public delegate void Del ();
+	public delegate void AnimationStep ();
 	/// <summary>
 	/// Points at playAnimations_Normal in normal play, at stopAllAnimations_tricks during a trick
 	/// and at stopAllAnimations_falling during a fall. TricOff and FallingOff switch it back when
 	/// their timers fire.
 	/// </summary>
-	public Del playAnimations;
+	public AnimationStep playAnimations;
 	
 	AnimationState idleR;
 	AnimationState idleL;
@@ -135,7 +135,7 @@ public class Animator_OWN : MonoBehaviour
 	/// </summary>
 	public void Start_fromMC ( )
 	{
-		playAnimations = new Del(playAnimations_Normal);
+		playAnimations = new AnimationStep(playAnimations_Normal);
 
 		moveController = GetComponent<MoveController> ();
 		IKleft = transform.Find ("ikLeft").GetComponent<ownIkLimb> ();
@@ -1099,7 +1099,7 @@ public class Animator_OWN : MonoBehaviour
 	/// </summary>
 	void TricON (float offTime)
 	{
-		playAnimations = new Del (stopAllAnimations_tricks);
+		playAnimations = new AnimationStep (stopAllAnimations_tricks);
 		isDownPlay = true;
 		IKleft.transition = 0;
 		IKright.transition = 0;
@@ -1113,7 +1113,7 @@ public class Animator_OWN : MonoBehaviour
 		InvokeRepeating ("IKreturn", 0.1f, 0.01f);
 		
 		isTrick = false;
-		playAnimations = new Del (playAnimations_Normal);
+		playAnimations = new AnimationStep (playAnimations_Normal);
 		cloth_anim_add.enabled = true;
 		add_hi_speed_vibrate.enabled = true;
 		moveController.info.trickOn = false;
@@ -1140,7 +1140,7 @@ public class Animator_OWN : MonoBehaviour
 		}
 		animation.CrossFade (anim.name);
 		
-		playAnimations = new Del (stopAllAnimations_falling);
+		playAnimations = new AnimationStep (stopAllAnimations_falling);
 		IKleft.transition = 0;
 		IKright.transition = 0;
 		Invoke("FallingOff", anim.length);
@@ -1149,7 +1149,7 @@ public class Animator_OWN : MonoBehaviour
 	void FallingOff ()
 	{
 		moveController.info.fallingOn = false;
-		playAnimations = new Del (playAnimations_Normal);
+		playAnimations = new AnimationStep (playAnimations_Normal);
 		cloth_anim_add.enabled = true;
 		add_hi_speed_vibrate.enabled = true;
 		

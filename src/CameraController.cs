@@ -324,8 +324,8 @@ public class CameraController : MonoBehaviour {
 
 	//----------------------- функция distance
 	
-	delegate void Del();
-	Del setDistance;
+	delegate void FrameStep();
+	FrameStep setDistance;
 	
 	void setDistance_Lived()
 	{
@@ -342,12 +342,12 @@ public class CameraController : MonoBehaviour {
 	//----------------------- функция location
 	
 	
-	delegate void Del2 (float index);
-	Del2 setAngleY;
+	delegate void AngleStep (float index);
+	AngleStep setAngleY;
 	
 	//----------------------- функция map
 	
-	Del setCurrentMapGO;
+	FrameStep setCurrentMapGO;
 	
 	bool corotineWork;
 	

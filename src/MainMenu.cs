@@ -8,8 +8,8 @@ using System.IO;
 public class MainMenu : MonoBehaviour
 {
 	private SplashScreen splashScreen;                    
-	private delegate void Del();
-	private Del drawButtons;
+	private delegate void ButtonsDrawer();
+	private ButtonsDrawer drawButtons;
 	private AsyncOperation @async;   
 	private bool gameExit;	//Флаг закрытия игры
 	
