@@ -759,10 +759,10 @@ public class Animator_OWN : MonoBehaviour
 			// The active stance's speed pose tracks speed 0–35 (17.5 gives time 0.5). The inactive
 			// stance's pose eases back to 0 by 30% per frame.
 			idle_of_speed.normalizedTime = Mathf. Lerp (idle_of_speed.normalizedTime, Mathf.InverseLerp (0, 35, moveController.info.velocity), indexLean);
-			L_idle_of_speed.normalizedTime = Mathf. Lerp (L_idle_of_speed.normalizedTime, 0, 0.3f);
+			L_idle_of_speed.normalizedTime = Mathf. Lerp (L_idle_of_speed.normalizedTime, 0, indexLean);
 		} else {
 			L_idle_of_speed.normalizedTime = Mathf. Lerp (L_idle_of_speed.normalizedTime, Mathf.InverseLerp (0, 35, moveController.info.velocity), indexLean);
-			idle_of_speed.normalizedTime = Mathf.Lerp (idle_of_speed.normalizedTime, 0, 0.3f);
+			idle_of_speed.normalizedTime = Mathf.Lerp (idle_of_speed.normalizedTime, 0, indexLean);
 		}
 		
 		random_ravnovesie.enabled = true;
@@ -799,10 +799,10 @@ public class Animator_OWN : MonoBehaviour
 				L_leanR_sec.normalizedTime = Mathf. InverseLerp (0, 20, moveController.info.velocity) * regular;
 			}
 		} else {
-			leanL_sec.normalizedTime = Mathf.Lerp (leanL_sec.normalizedTime, 0, 0.3f);
-			L_leanL_sec.normalizedTime = Mathf. Lerp (L_leanL_sec.normalizedTime, 0, 0.3f);
-			leanR_sec.normalizedTime = Mathf.Lerp (leanR_sec.normalizedTime, 0, 0.3f);
-			L_leanR_sec.normalizedTime = Mathf. Lerp (L_leanR_sec.normalizedTime, 0, 0.3f);
+			leanL_sec.normalizedTime = Mathf.Lerp (leanL_sec.normalizedTime, 0, indexLean);
+			L_leanL_sec.normalizedTime = Mathf. Lerp (L_leanL_sec.normalizedTime, 0, indexLean);
+			leanR_sec.normalizedTime = Mathf.Lerp (leanR_sec.normalizedTime, 0, indexLean);
+			L_leanR_sec.normalizedTime = Mathf. Lerp (L_leanR_sec.normalizedTime, 0, indexLean);
 		}
 	}
 	

@@ -86,8 +86,6 @@ public class CameraController : MonoBehaviour {
       	x = angles.y;
       	y = angles.x;
 	  
-      	thisTransform = transform;
-	  
 	  	inputRay = transform.Find ("inputRay");
 	  
       	if (mRigid) {
@@ -208,7 +206,7 @@ public class CameraController : MonoBehaviour {
 		// somewhere in about 1.5–2.5. Otherwise the height stays at 2.
 		if (shaking && moveController.info.onSurface) {					
 			
-			float px = 1*Mathf.PerlinNoise (Time.timeSinceLevelLoad*5,0);
+			float px = Mathf.PerlinNoise (Time.timeSinceLevelLoad*5,0);
 			
 			targetPosition = new Vector3 (0,2.5f-px,0);
 			
@@ -412,10 +410,9 @@ public class CameraController : MonoBehaviour {
 		setDistance = setDistance_Dead;
 		setCurrentMapGO = setCurrentMapGO_Dead;
 	}
-	public void SetCurrentStable (bool type)
+	public void SetCurrentStable (bool goofy)
 	{
-		// true selects the goofy stance anchor.
-		if (type) {
+		if (goofy) {
 			currentStable = stableGoofy;
 		} else {
 			currentStable = stableRegular;	
