@@ -73,8 +73,7 @@ public class Loder : MonoBehaviour
 	void OnDestroy()
 	{
 		rider = null;
-		LoderInfo loder = new LoderInfo();
-		info = loder;
+		info = new LoderInfo();
 	}
 	
 	IEnumerator Start()
@@ -257,7 +256,7 @@ public class Loder : MonoBehaviour
 	{
 		// Screens at least 2048 wide use double-size header artwork (512x128 instead of 256x64),
 		// with an extra offset.
-		bool hide = Screen.width >= 2048;
+		bool bigScreen = Screen.width >= 2048;
 		
 		fontSize = (int)(70 * Base.interfaceRatio);
 		fontSizeMessage = (int) (80 * Base.interfaceRatio);
@@ -275,18 +274,18 @@ public class Loder : MonoBehaviour
 		// quest icon and the three text lines.
 		rect[1] = new Rect(rectBackr.x, rectBackr.y+rectBackr.height, rectBackr.width, rectBackr.height *0.1f);
 		
-		float side = hide ? 512f : 256f;
-		float height = hide ? 128f : 64f;
-		float xx = rectBackr.x+rectBackr.width-side-3;
-		float yy = rectBackr.y - 64f*0.8f;
+		float side = bigScreen ? 512f : 256f;
+		float height = bigScreen ? 128f : 64f;
+		float headerX = rectBackr.x+rectBackr.width-side-3;
+		float headerY = rectBackr.y - 64f*0.8f;
 		
-		if (hide)
+		if (bigScreen)
 		{
-			xx += 5;
-			yy -= 64;
+			headerX += 5;
+			headerY -= 64;
 		}
 		
-		Rect rectHeader = new Rect(xx, yy, side, height);
+		Rect rectHeader = new Rect(headerX, headerY, side, height);
 		rect[2] = rectHeader;
 		
 		// Message area
@@ -320,8 +319,8 @@ public class Loder : MonoBehaviour
 			GUI.skin.customStyles[31].fontSize = fontSize;
 			GUI.skin.customStyles[31].alignment = TextAnchor.MiddleCenter;
 			// PingPong over one second makes the prompt's alpha go back and forth between 0 and 1.
-			float sine = Mathf.PingPong(Time.timeSinceLevelLoad, 1.0f);
-			GUI.skin.customStyles[31].normal.textColor = new Color(0.57f, 0.0f, 0.0f, sine);
+			float alpha = Mathf.PingPong(Time.timeSinceLevelLoad, 1.0f);
+			GUI.skin.customStyles[31].normal.textColor = new Color(0.57f, 0.0f, 0.0f, alpha);
 			GUI.Box(rect[1], Base.texts[52] , GUI.skin.customStyles[31]);
 		}
 		
@@ -329,7 +328,7 @@ public class Loder : MonoBehaviour
 	
 	void DrawLoderMessage()
 	{
-		bool hide = Screen.width >= 2048;
+		bool bigScreen = Screen.width >= 2048;
 		
 		// Background
 		GUI.Label(rect[0], string.Empty, styleWindow);
@@ -342,7 +341,7 @@ public class Loder : MonoBehaviour
 		
 		GUI.backgroundColor = Color.white;
 		
-		if (hide)
+		if (bigScreen)
 		{
 			styleHeader.fontSize = 65;
 			styleHeader.alignment = TextAnchor.MiddleCenter;
@@ -376,8 +375,8 @@ public class Loder : MonoBehaviour
 		// The line then blinks at double speed.
 		if (Base.profile.currentBoard.HP < 600) 
 		{ 
-			float sine = Mathf.PingPong(Time.timeSinceLevelLoad*2.0f, 1.0f);
-			content.normal.textColor = new Color(0.88f, 1.0f, 1.0f, sine); 
+			float alpha = Mathf.PingPong(Time.timeSinceLevelLoad*2.0f, 1.0f);
+			content.normal.textColor = new Color(0.88f, 1.0f, 1.0f, alpha); 
 		}
 		else { content.normal.textColor = new Color(0.88f, 1.0f, 1.0f, 1.0f); }
 		GUI.Label(rect[6], textMessage[2], content);
@@ -446,9 +445,8 @@ public class Loder : MonoBehaviour
 	
 	void SetTricksMethod()
 	{
-		int b = Base.profile.tricks;
 		// Values outside 1..9 keep the checkTricks_None default assigned in SetLocationsSettings.
-		switch (b)
+		switch (Base.profile.tricks)
 		{
 			case 1: mover.checkTricks = mover.checkTricks_Normal_1; break;
 			case 2: mover.checkTricks = mover.checkTricks_Normal_2; break;
