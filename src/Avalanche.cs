@@ -12,7 +12,7 @@ public class Avalanche : MonoBehaviour {
 	private CameraController camController;
 
 	void Start () {
-		Invoke("StartAvalanche", (float)Random.Range(3,15));
+		Invoke("StartAvalanche", Random.Range(3,15));
 		moveController = Loder.rider.GetComponent<MoveController>();
 		camController = Camera.main.GetComponent<CameraController>();
 	}

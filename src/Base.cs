@@ -133,7 +133,7 @@ public class Base : MonoBehaviour
 		reloadInfo.questIcons = new string[]{"empty_quest","flags","deposit","time","bonus","avalanch","cups"};
         
         // check camera aspect
-        reloadInfo.aspect = (float)Camera.main.aspect;
+        reloadInfo.aspect = Camera.main.aspect;
 
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
     }
@@ -199,7 +199,7 @@ public class Base : MonoBehaviour
 		if (File.Exists(fileProfile))
 		{
 			// The profile is stored encrypted, while the boards file is stored in plain binary.
-			profile = (MainData)Saver.DecryptBinaryLoad<MainData>(fileProfile);
+			profile = Saver.DecryptBinaryLoad<MainData>(fileProfile);
 		}
 		else
 		{
@@ -228,7 +228,7 @@ public class Base : MonoBehaviour
 		profile.totalRun++;
 		// The board number picks a child of this object, so the children must be ordered in the
 		// same way as the boards array.
-		curBoard = transform.GetChild((int)profile.currentBoard.number).renderer.material.mainTexture;
+		curBoard = transform.GetChild(profile.currentBoard.number).renderer.material.mainTexture;
 		Store._store.menuBoard[profile.currentSkin].renderer.material.mainTexture = curBoard;
 	}
 

@@ -153,7 +153,7 @@ public class EndLocationTrigger : MonoBehaviour {
 				// Flags: percent × 5 minus 20 per penalty, clamped to 0–1000. For example, 80%
 				// with 3 penalties gives 400 − 60 = 340. Stars are percent / 20, so 100% gives 5.
 				sum = Mathf.Clamp(
-					(int)((int)cursor.best.pointPersent * 5) - (int)cursor.best.penalty * 20,
+					cursor.best.pointPersent * 5 - cursor.best.penalty * 20,
 					0,1000);
 				// The +500 needs an NPC loaded, the NPC not yet at the finish, and over 90%. Skin
 				// 3 gets the bonus but not the achievement.
@@ -294,14 +294,14 @@ public class EndLocationTrigger : MonoBehaviour {
 					timeDiff = (int)(bestsec - cursor.best.flankTime);
 					if(cursor.best.flankTime < bestsec)
 					{
-						sum = Mathf.Clamp((1000 - (int)cursor.best.penalty * 5),0,10000);
+						sum = Mathf.Clamp((1000 - cursor.best.penalty * 5),0,10000);
 						Base.profile.locTimes[Loder.info.location] = cursor.best.flankTime; 
 									// NEW RECORD time
 						ShowAdOnStart.UnlockAchive("ACHIEVEMENT_ID_TIME_RECORD");
 					}
 					else
 					{
-						sum = Mathf.Clamp((200 - (int)cursor.best.penalty * 5),0,1000);
+						sum = Mathf.Clamp((200 - cursor.best.penalty * 5),0,1000);
 					}
 				}
 				else
@@ -309,7 +309,7 @@ public class EndLocationTrigger : MonoBehaviour {
 					Base.profile.locTimes.Add(Loder.info.location,cursor.best.flankTime);
 					bestsec = cursor.best.flankTime;
 					timeDiff = 10;
-					sum = Mathf.Clamp((1000 - (int)cursor.best.penalty * 5),0,1000);
+					sum = Mathf.Clamp((1000 - cursor.best.penalty * 5),0,1000);
 				}
 				
 				if(Loder.info.location == 1) 
@@ -353,7 +353,7 @@ public class EndLocationTrigger : MonoBehaviour {
 				endScore._PropString_1 = time;
 				endScore._PropName_2 = Base.texts[75];
 				// Avalanche pays a flat 1200 minus 20 per penalty. Stars reuse deposit / 20.
-				sum = Mathf.Clamp((1200 - (int)cursor.best.penalty * 20),0,10000);
+				sum = Mathf.Clamp((1200 - cursor.best.penalty * 20),0,10000);
 				endScore._PropValue_2 = sum;
 				endScore._PropName_3 = Base.texts[76];
 				endScore._PropValue_3 = (int)cursor.best.boardDamag;

@@ -603,15 +603,15 @@ public class MainMenu : MonoBehaviour
         int timeBonus = 0;
         try
         {
-            flankTime = (float)PlayerPrefs.GetFloat("flankTime", 0);
-            flyTime = (float)PlayerPrefs.GetFloat("timeFly", 0);
-            onceFlyTime = (float)PlayerPrefs.GetFloat("onceTimeFly", 0);
-            rotateTime = (float)PlayerPrefs.GetFloat("timeTurn", 0);
+            flankTime = PlayerPrefs.GetFloat("flankTime", 0);
+            flyTime = PlayerPrefs.GetFloat("timeFly", 0);
+            onceFlyTime = PlayerPrefs.GetFloat("onceTimeFly", 0);
+            rotateTime = PlayerPrefs.GetFloat("timeTurn", 0);
             // This is the only read without an explicit default, so it falls back to the
             // PlayerPrefs default of 0.
-            onceRotateTime = (float)PlayerPrefs.GetFloat("onceTimeTurn");
+            onceRotateTime = PlayerPrefs.GetFloat("onceTimeTurn");
             timeBonus = PlayerPrefs.GetInt("bonuses", 0);
-            formulaScore = (float)PlayerPrefs.GetFloat("formula", 0);
+            formulaScore = PlayerPrefs.GetFloat("formula", 0);
         }
         catch (PlayerPrefsException error)
         {

@@ -172,7 +172,7 @@ public class SnowTrackNPC : MonoBehaviour {
 		for (int i = nextVertexInChunk; i < nextVertexInChunk + numPointForAlphaLerp*4; i++) {
 			int ind = i%vertices.Length;
 			int i2div4 = i2/4;
-			float lerpColorA = (float)i2div4/(float)numPointForAlphaLerp;
+			float lerpColorA = (float)i2div4/numPointForAlphaLerp;
 			colors[ind].a = lerpColorA; 
 			i2++;
 		}
