@@ -166,21 +166,21 @@ public class Base : MonoBehaviour
             AddMoney(income);
             PlayerPrefs.SetInt("Income", 0);
         }
-        int damag = PlayerPrefs.GetInt("Damag", 0);
-        if (damag > 0)
+        int damage = PlayerPrefs.GetInt("Damag", 0);
+        if (damage > 0)
         {
             // Clamp keeps HP within 0..1000, so a board at 300 HP that takes 500 damage ends at 0.
-            int temp = Mathf.Clamp(profile.currentBoard.HP - damag, 0, 1000);
-            profile.currentBoard.HP = temp;
+            int hp = Mathf.Clamp(profile.currentBoard.HP - damage, 0, 1000);
+            profile.currentBoard.HP = hp;
             // profile.currentBoard is a struct copy, so the matching entry in boards has to be
             // updated as well or the board file would keep the old HP.
-            boards[profile.currentBoard.number].HP = temp;
+            boards[profile.currentBoard.number].HP = hp;
             PlayerPrefs.SetInt("Damag", 0);
         }
 
         // Saves only when a pending income or damage was applied, which avoids rewriting both
         // files on every start.
-        if (damag > 0 || income > 0)
+        if (damage > 0 || income > 0)
         {
             Saver.BinarySave(boards, fileBoards);
             Saver.EncryptBinarySave<MainData>(profile, fileProfile);

@@ -35,8 +35,7 @@ public class CheckpointFlag : MonoBehaviour {
 	{
 		if (nextCheckpoint == null)
 			return null;
-		CheckpointFlag t = nextCheckpoint.GetComponent<CheckpointFlag>();
-		return t;
+		return nextCheckpoint.GetComponent<CheckpointFlag>();
 	}
 
 	void OnDrawGizmos(){

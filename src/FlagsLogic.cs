@@ -15,7 +15,7 @@ public class FlagsLogic : MonoBehaviour
 	{
 		// The short delay gives time for route to be set before the start checkpoint is looked up.
 		yield return new WaitForSeconds(0.3f);
-        start = transform.GetChild(route).Find(("CheckPoint_000")).gameObject;
+        start = transform.GetChild(route).Find("CheckPoint_000").gameObject;
 	}
 
     CheckpointFlag GetStartCheckpointFlag()
@@ -26,8 +26,7 @@ public class FlagsLogic : MonoBehaviour
             return null;
         }
 
-        CheckpointFlag prim = SetActiveCheckpoint(start);
-        return prim;
+        return SetActiveCheckpoint(start);
     }
 
     bool IsCurrentPointPassed()

@@ -129,8 +129,6 @@ public class Joystick : MonoBehaviour {
 						
 						lastFingerId	=	touch.fingerId;
 						fingerDownPos	=	touch.position;
-			
-						lastFingerId	=	touch.fingerId;
 					}
 				}
 				

@@ -521,7 +521,7 @@ public class NPCcontroller : MonoBehaviour {
 		}else
 			myBuff = System.IO.File.ReadAllBytes(filePath);
 
-		System.IO.Stream dataStream = new System.IO.MemoryStream();;
+		System.IO.Stream dataStream = new System.IO.MemoryStream();
 		int i = 0;
 		while (i < myBuff.Length) {dataStream.WriteByte(myBuff[i]); i++;} dataStream.Position = 0;
 

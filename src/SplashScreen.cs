@@ -124,9 +124,8 @@ public class SplashScreen : MonoBehaviour
 
 		if (splashLogo_back != null)
 		{
-			Color temp = GUI.color;
 			// alpha can overshoot 0..1 for a frame, so it is clamped for drawing.
-			GUI.color = new Color(temp.r, GUI.color.g, GUI.color.b, Mathf.Clamp01(alpha));
+			GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, Mathf.Clamp01(alpha));
 			GUI.DrawTexture(splashLogoPos, splashLogo_back);
 
 			if (alpha > 1)
