@@ -71,20 +71,20 @@ public class Advert : MonoBehaviour
 
 		// Each banner name is added Priority times, so a priority 3 banner is three times as
 		// likely as a priority 1; a banner with priority 0 or less is never chosen.
-		List<string> prt = new List<string>();
+		List<string> weighted = new List<string>();
 		foreach (Banner b in bannerList) {
 			for (int i = 0; i < b.Priority; i++) {
-				prt.Add(b.Name);
+				weighted.Add(b.Name);
 			}
 		}
 
-		if (prt.Count == 0)
+		if (weighted.Count == 0)
 		{
 			Debug.LogError("No textures in adv_settings list.");
 			yield break;
 		}
 
-		string choisen = prt[UnityEngine.Random.Range(0, prt.Count)];
+		string choisen = weighted[UnityEngine.Random.Range(0, weighted.Count)];
 		cBanner = bannerList.FirstOrDefault(b => b.Name == choisen);
 
 		string urlTexure = uplPath + choisen;

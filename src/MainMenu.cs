@@ -303,7 +303,7 @@ public class MainMenu : MonoBehaviour
             //1)Карта и уровень сложности
             case 0:
                 //Сохраняем прошлую позицию
-                int tmpInt = flankBar;
+                int tmpFlank = flankBar;
                 //Проверка на установку нового элемента в комболоксе flankBar
 				if(!shortFormat)
 					flankBar = GUI.SelectionGrid(new Rect(30,heightSegment*3,400,170), flankBar, flankStrings, 2);
@@ -313,7 +313,7 @@ public class MainMenu : MonoBehaviour
 				}
                 // The level name and click sound change only on a real selection change, not on
                 // every repaint.
-                if(tmpInt != flankBar && flankBar == 0)
+                if(tmpFlank != flankBar && flankBar == 0)
 				{
 					if(tutorial == 3)
 					{
@@ -329,17 +329,17 @@ public class MainMenu : MonoBehaviour
 					}
 					GetComponent<AudioSource>().PlayOneShot (click1, GUI_SOUNDS_VOLUME);
 				}
-                else if(tmpInt != flankBar && flankBar == 1)
+                else if(tmpFlank != flankBar && flankBar == 1)
 				{
 					splashScreen.levelToLoad = "flank1";
 					GetComponent<AudioSource>().PlayOneShot (click1, GUI_SOUNDS_VOLUME);
 				}
-                else if(tmpInt != flankBar && flankBar == 2)
+                else if(tmpFlank != flankBar && flankBar == 2)
 				{
 					splashScreen.levelToLoad = "flank2";
 					GetComponent<AudioSource>().PlayOneShot (click1, GUI_SOUNDS_VOLUME);
 				}
-                else if(tmpInt != flankBar && flankBar == 3)
+                else if(tmpFlank != flankBar && flankBar == 3)
 				{
 					splashScreen.levelToLoad = "flank3";
 					GetComponent<AudioSource>().PlayOneShot (click1, GUI_SOUNDS_VOLUME);

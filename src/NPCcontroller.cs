@@ -14,15 +14,15 @@ public class NPCcontroller : MonoBehaviour {
 		public bool jump_rot;
 		public bool down;
 
-		public MoveData(float[] vector3, float[] quaternion, bool p1, bool p2, bool p3, bool p4, bool p5, bool p6) {
+		public MoveData(float[] vector3, float[] quaternion, bool jump_prew, bool jump, bool breakOn, bool fallingOn, bool jump_rot, bool down) {
 			this.pos = vector3;
 			this.rot = quaternion;
-			this.jump_prew = p1;
-			jump = p2;
-			breakOn = p3;
-			fallingOn = p4;
-			jump_rot = p5;
-			down = p6;
+			this.jump_prew = jump_prew;
+			this.jump = jump;
+			this.breakOn = breakOn;
+			this.fallingOn = fallingOn;
+			this.jump_rot = jump_rot;
+			this.down = down;
 		}
 	}
 

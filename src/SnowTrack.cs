@@ -47,14 +47,14 @@ private void InitTrackMesh() {
 	for (int i = 0; i < _VertexColor.Length; ++i) _VertexColor[i] = Color.white;
 
 	// The fun part
-	int[] _SW = new int[triLimit];
-	for (int i = 0, j = 0; i < _SW.Length; i += 6, j += 4) {
-		_SW[i] = j;
-		_SW[i + 1] = j + 1;
-		_SW[i + 2] = j + 2;
-		_SW[i + 3] = j + 1;
-		_SW[i + 4] = j + 3;
-		_SW[i + 5] = j + 2;
+	int[] _Triangles = new int[triLimit];
+	for (int i = 0, j = 0; i < _Triangles.Length; i += 6, j += 4) {
+		_Triangles[i] = j;
+		_Triangles[i + 1] = j + 1;
+		_Triangles[i + 2] = j + 2;
+		_Triangles[i + 3] = j + 1;
+		_Triangles[i + 4] = j + 3;
+		_Triangles[i + 5] = j + 2;
 
 	}
 
@@ -64,7 +64,7 @@ private void InitTrackMesh() {
 	trackMesh.uv = _UV;
 	trackMesh.normals = _Normals;
 	trackMesh.colors = _VertexColor;
-	trackMesh.triangles = _SW;
+	trackMesh.triangles = _Triangles;
 }
 
 // Compute track's vertex position according to player's position and velocity

@@ -25,8 +25,8 @@ public class SnowTrackNPC : MonoBehaviour {
 		refExtent = new Vector3(origBounds.size.z*0.8f, 0, 0);
 
 		// 200 quads of 4 vertices and 6 indices each, reused as a ring buffer.
-		int numVertices = 800;
-		int numTriangles = 1200;
+		int numVertices = MAX_NUM_CHUNKS * 4;
+		int numTriangles = MAX_NUM_CHUNKS * 6;
 
 		prevPos = transform.position;
 
@@ -168,13 +168,13 @@ public class SnowTrackNPC : MonoBehaviour {
 		int numPointForAlphaLerp = 5;
 		// Starting at 2 gives the oldest 5 quads alphas 0, 0.2, 0.4, 0.6, 0.8, 1 at their joints,
 		// matching each leading pair to the previous trailing pair.
-		int i2 = 2;
+		int start = 2;
 		for (int i = nextVertexInChunk; i < nextVertexInChunk + numPointForAlphaLerp*4; i++) {
 			int ind = i%vertices.Length;
-			int i2div4 = i2/4;
-			float lerpColorA = (float)i2div4/numPointForAlphaLerp;
+			int chunk = start/4;
+			float lerpColorA = (float)chunk/numPointForAlphaLerp;
 			colors[ind].a = lerpColorA; 
-			i2++;
+			start++;
 		}
 
 		// Mesh array getters return copies, so edits must be assigned back.
