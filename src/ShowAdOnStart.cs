@@ -1,5 +1,5 @@
 using UnityEngine;
-using Advertisements = UnityEngine.Advertisements.Advertisement;
+using UnityEngine.Advertisements;
 using System.Collections;
 
 using System.Collections.Generic;
@@ -18,11 +18,11 @@ public class ShowAdOnStart : MonoBehaviour {
     static private System.Action<bool> tp;
     
     IEnumerator Start () {
-		if (Advertisements.isSupported)
-			Advertisements.Initialize(gameId, enableTestMode);
+		if (Advertisement.isSupported)
+			Advertisement.Initialize(gameId, enableTestMode);
 	    // Sign-in is held back until the ad service reports both initialized and ready, polling
 	    // every half second for at most ten seconds; where ads are unsupported it is not held back.
-	    for (int i = 0; i < 20 && Advertisements.isSupported && (!Advertisements.isInitialized || !Advertisements.IsReady ()); i++) {
+	    for (int i = 0; i < 20 && Advertisement.isSupported && (!Advertisement.isInitialized || !Advertisement.IsReady ()); i++) {
         yield return new WaitForSeconds (0.5f);
     }
         GooglePlayGames.PlayGamesPlatform.DebugLogEnabled = true;
