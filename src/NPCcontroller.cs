@@ -146,10 +146,10 @@ public class NPCcontroller : MonoBehaviour {
 		// Path index counts recorded samples elapsed since LetsGo; with timeStep 0.2 s, 1.3 s
 		// gives index 6.5, so the body sits halfway between samples 6 and 7.
 		float pathIndex = (Time.timeSinceLevelLoad - startTime) / timeStep;
-		int np = (int)Mathf.Floor(pathIndex);
+		int sample = (int)Mathf.Floor(pathIndex);
 		// The end of the recording is detected by the array's end or an unfilled slot after the
 		// current sample; the win animation starts and replay stops there.
-		if (np + 1 >= traffic.Length || traffic[np+1].pos == null)
+		if (sample + 1 >= traffic.Length || traffic[sample+1].pos == null)
 		{
 			StartCoroutine(PlayWinAnimation());
 			start = false;
@@ -158,21 +158,21 @@ public class NPCcontroller : MonoBehaviour {
 
 		// The fractional part of the index, from 0 to 1, is the blend weight between the two
 		// neighbouring samples.
-		animStepOffset = pathIndex - np;
+		animStepOffset = pathIndex - sample;
 
-		posFrom = new Vector3(traffic[np].pos[0], traffic[np].pos[1], traffic[np].pos[2]);
-		posTo = new Vector3(traffic[np+1].pos[0], traffic[np+1].pos[1], traffic[np+1].pos[2]);
-		rotFrom = new Quaternion(traffic[np].rot[0], traffic[np].rot[1], traffic[np].rot[2], traffic[np].rot[3]);
-		rotTo = new Quaternion(traffic[np+1].rot[0], traffic[np+1].rot[1], traffic[np+1].rot[2], traffic[np+1].rot[3]);
+		posFrom = new Vector3(traffic[sample].pos[0], traffic[sample].pos[1], traffic[sample].pos[2]);
+		posTo = new Vector3(traffic[sample+1].pos[0], traffic[sample+1].pos[1], traffic[sample+1].pos[2]);
+		rotFrom = new Quaternion(traffic[sample].rot[0], traffic[sample].rot[1], traffic[sample].rot[2], traffic[sample].rot[3]);
+		rotTo = new Quaternion(traffic[sample+1].rot[0], traffic[sample+1].rot[1], traffic[sample+1].rot[2], traffic[sample+1].rot[3]);
 
 		// Flags are taken from the earlier sample only, so a flag switches exactly when the index
 		// crosses a whole sample.
-		jump_prew = traffic[np].jump_prew;
-		jump = traffic[np].jump;
-		breakOn = traffic[np].breakOn;
-		fallingOn = traffic[np].fallingOn;
-		jump_rot = traffic[np].jump_rot;
-		down_landing = traffic[np].down;
+		jump_prew = traffic[sample].jump_prew;
+		jump = traffic[sample].jump;
+		breakOn = traffic[sample].breakOn;
+		fallingOn = traffic[sample].fallingOn;
+		jump_rot = traffic[sample].jump_rot;
+		down_landing = traffic[sample].down;
 
 		// MovePosition and MoveRotation run in FixedUpdate so the rigidbody reports a velocity,
 		// which Update reads for animation speed.
@@ -337,22 +337,22 @@ public class NPCcontroller : MonoBehaviour {
 	{
 		float t = Time.timeSinceLevelLoad - time;
 		float blend = 0;
-		AnimationState an;
+		AnimationState anim;
 
 		// A landing run under one second uses the soft clip with weight rising from about 0.41
 		// toward 0.59; longer runs use the hard clip and a sound, the pain sound after three
 		// seconds.
 		if (t < 1.0f)
 		{
-			an = down;
+			anim = down;
 			blend = Mathf.InverseLerp(-0.7f, 1f, t);
-			an.weight = blend;
+			anim.weight = blend;
 		}
 		else
 		{
-			an = down_hard;
+			anim = down_hard;
 			blend = Mathf.InverseLerp(0.7f, 3f, t);
-			an.weight = blend;
+			anim.weight = blend;
 			if (t > 3)
 			{
 				SoundsController.sounder.PlaySexSound ("pain", 7);
@@ -363,8 +363,8 @@ public class NPCcontroller : MonoBehaviour {
 			}
 		}
 
-		an.wrapMode = WrapMode.Once;
-		an.enabled = true;
+		anim.wrapMode = WrapMode.Once;
+		anim.enabled = true;
 	}
 
 	void AddSpeedIdle()
