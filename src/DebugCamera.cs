@@ -71,10 +71,10 @@ public class DebugCamera : MonoBehaviour {
 		// Needs a root object named Spawn with a Loder on it. The camera lands 5 units above the
 		// rider.
 		if(Input.GetKey (KeyCode.T) && Input.GetKey (KeyCode.LeftControl)){
-			GameObject test = GameObject.Find("/Spawn");
-			Transform pos = test.GetComponent<Loder>().choisen;
-			Loder.rider.transform.position = pos.position;
-			gameObject.transform.position = pos.position + Vector3.up * 5;
+			GameObject spawn = GameObject.Find("/Spawn");
+			Transform startPoint = spawn.GetComponent<Loder>().choisen;
+			Loder.rider.transform.position = startPoint.position;
+			gameObject.transform.position = startPoint.position + Vector3.up * 5;
 		}
 		}
 

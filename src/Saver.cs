@@ -89,7 +89,7 @@ public class Saver {
 		}
 	}
 
-	public static void WriteXML<T>(T overview, string fileName, Encoding encoding, int identation){
+	public static void WriteXML<T>(T overview, string fileName, Encoding encoding, int indentation){
 		XmlTextWriter xmlWriter = null;
 		try{
 			XmlSerializer writer = new XmlSerializer(typeof(T));
@@ -102,7 +102,7 @@ public class Saver {
 			// Indent XML
 			xmlWriter.Formatting = Formatting.Indented;
 			// Specify indentation
-			xmlWriter.Indentation = identation;
+			xmlWriter.Indentation = indentation;
 
 			writer.Serialize(xmlWriter, overview);
 		}catch(Exception e) {
