@@ -63,12 +63,6 @@ public class Advert : MonoBehaviour
 				Debug.LogError("Serialization error read adv_settings.xml.");
 				yield break;
 			}
-		if (bannerList.Length == 0)
-		{
-			Debug.LogError("No textures in adv_settings list.");
-			yield break;
-		}
-
 		// Each banner name is added Priority times, so a priority 3 banner is three times as
 		// likely as a priority 1; a banner with priority 0 or less is never chosen.
 		List<string> weighted = new List<string>();
